@@ -101,6 +101,18 @@ namespace Ixrodex.BolUtils.Printable
         }
 
         /// <summary>
+        /// Restituisce l'elenco dei numeri progressivi in forma testuale, per l'intervallo specificato,
+        /// ciascuno una sola volta.
+        /// </summary>
+        /// <param name="min">Estremo inferiore dell'intervallo di numeri.</param>
+        /// <param name="max">Estremo superiore dell'intervallo di numeri.</param>
+        /// <returns>Elenco dei numeri progressivi in forma testuale, per l'intervallo specificato.</returns>
+        protected static String[] PrepareNumberedLabels(Int32 min, Int32 max)
+        {
+            return PrepareNumberedLabels(min, max, 1);
+        }
+
+        /// <summary>
         /// Inizializza le proprietà del documento di stampa.
         /// </summary>
         private void CreateAndInitializePrintDocument()
@@ -274,6 +286,17 @@ namespace Ixrodex.BolUtils.Printable
         }
 
         /// <summary>
+        /// Consente di disegnare una linea orizzontale specifica per l'applicazione, nel documento corrente.
+        /// </summary>
+        /// <param name="x">Coordinata X dell'origine della linea (mm).</param>
+        /// <param name="y">Coordinata Y dell'origine della linea (mm).</param>
+        /// <param name="length">Lunghezza della linea (mm).</param>
+        protected void DrawLine(Single x, Single y, Single length)
+        {
+            this.DrawLine(x, y, length, 0F);
+        }
+
+        /// <summary>
         /// Consente di disegnare una stringa specifica per l'applicazione utilizzando la formattazione indicata,
         /// nel documento corrente.
         /// </summary>
@@ -363,7 +386,7 @@ namespace Ixrodex.BolUtils.Printable
             this.Graphics.TranslateTransform(nativeX, nativeY);
             this.Graphics.RotateTransform(angle);
             //Estrae il carattere a passo fisso da utilizzare.
-            String fontFilePath = String.Format(".\\Resources\\Fonts\\{0}", FontLoader.DefaultTextFontFileName);
+            String fontFilePath = String.Format("./Resources/Fonts/{0}", FontLoader.DefaultTextFontFileName);
             using (FontFamily ff = FontLoader.LoadFontFamilyFromFile(fontFilePath))
             {
                 using (Font f = new Font(ff, 1.5F, FontStyle.Regular, GraphicsUnit.Millimeter))
@@ -473,7 +496,7 @@ namespace Ixrodex.BolUtils.Printable
             try
             {
                 //Prepara l'URL dell'immagine da recuperare da server terzi.
-                const String QRCODE_PATTERN = "http://qrcode.example/Encode.ashx?Value={0}&ResponseType=url";
+                String QRCODE_PATTERN = System.Configuration.ConfigurationManager.AppSettings["BolPrinter:QrCodeUrlPattern"];
                 String qrCodeApiUrl = String.Format(QRCODE_PATTERN, Uri.EscapeDataString(value ?? String.Empty));
                 //Ottiene da stream il percorso di accesso all'immagine da ottenere da parte del sistema (il servizio
                 //QR Code produce un file strutturato in maniera differente dal comune percorso-file).

@@ -46,6 +46,15 @@ namespace Ixrodex.BolUtils.Printable
             pfc.AddFontFile(fileName);
             var ff = pfc.Families[0];
 
+            //Preferisce la famiglia installata con lo stesso nome (quella privata viene disegnata come riquadri da libgdiplus).
+            foreach (var installed in new InstalledFontCollection().Families)
+            {
+                if (installed.Name == ff.Name)
+                {
+                    return new FontFamily(installed.Name);
+                }
+            }
+
             return ff;
         }
     }

@@ -82,7 +82,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Objects
 
         private bool OptimizeCustomerPhoto()
         {
-            string dest = string.Format(@"{0}\{1}", ApplicationHelper.GetAppTempFolderPath(), "upload.jpg");
+            string dest = string.Format(@"{0}/{1}", ApplicationHelper.GetAppTempFolderPath(), "upload.jpg");
             
             using (Bitmap b = new System.Drawing.Bitmap(NewCustomerPhotoSource))
             {

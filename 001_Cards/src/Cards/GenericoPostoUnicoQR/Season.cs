@@ -39,7 +39,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnicoQR
         {
             SetGraphics(e.Graphics);
 
-            string textFile = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultTextFontFileName);
+            string textFile = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultTextFontFileName);
 
             using (var textFontFamily = FontLoader.LoadFontFamilyFromFile(textFile))
             using (var smallFont = new Font(textFontFamily, 1.2F, FontStyle.Regular, GraphicsUnit.Millimeter))
@@ -125,7 +125,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnicoQR
 
                 #endregion
 
-                using (var drareBexLogo = new Bitmap(@".\Resources\Images\DrareBexCard.png"))
+                using (var drareBexLogo = new Bitmap(@"./Resources/Images/DrareBexCard.png"))
                     DrawImage(1, 7, 4, 40, 0, drareBexLogo);                
 
                 DrawEventsDots(subscriptionEventsCount);

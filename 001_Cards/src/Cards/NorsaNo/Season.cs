@@ -41,8 +41,8 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.NorsaNo
         {
             SetGraphics(e.Graphics);
 
-            string textFile = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultTextFontFileName);
-            string barcodeFile = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultBarCodeFontFileName);
+            string textFile = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultTextFontFileName);
+            string barcodeFile = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultBarCodeFontFileName);
 
             using (var textFontFamily = FontLoader.LoadFontFamilyFromFile(textFile))
             using (var barCodeFontFamily = FontLoader.LoadFontFamilyFromFile(barcodeFile))
@@ -120,7 +120,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.NorsaNo
 
                 DrawString(5, 51, -90, barCodeFont, "*{0}*", barCodeData);
 
-                using (var drareBexLogo = new Bitmap(@".\Resources\Images\DrareBexCard.png"))
+                using (var drareBexLogo = new Bitmap(@"./Resources/Images/DrareBexCard.png"))
                     DrawImage(1, 7, 4, 40, 0, drareBexLogo);                
 
                 DrawEventsDots(subscriptionEventsCount);

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using Ixrodex.BolUtils.Printable;
-using Ixrodex.BolUtils.Printable.Exceptions;
 using System.Drawing;
 using System.Drawing.Printing;
 
@@ -75,10 +74,10 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SelteTecV2
             SetGraphics(e.Graphics);
 
             // Path del font di default
-            string defaultFontPath = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultTextFontFileName);
+            string defaultFontPath = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultTextFontFileName);
 
             // Path del font barcode
-            string barCodeFontPath = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultBarCodeFontFileName);
+            string barCodeFontPath = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultBarCodeFontFileName);
 
             // Utilizzo di default
             using (FontFamily ff = FontLoader.LoadFontFamilyFromFile(defaultFontPath))
@@ -196,7 +195,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SelteTecV2
                                     }
 
                                     // Logo
-                                    using (Bitmap drarebexImage = new Bitmap(@".\Resources\Images\DrareBexCard.png"))
+                                    using (Bitmap drarebexImage = new Bitmap(@"./Resources/Images/DrareBexCard.png"))
                                     {
                                         DrawImage(1f, 7f, 4, 40, 0, drarebexImage);
                                     }

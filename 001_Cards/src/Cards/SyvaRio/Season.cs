@@ -42,7 +42,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SyvaRio
         {
             SetGraphics(e.Graphics);
 
-            string textFile = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultTextFontFileName);
+            string textFile = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultTextFontFileName);
 
             using (var textFontFamily = FontLoader.LoadFontFamilyFromFile(textFile))
             using (var smallFont = new Font(textFontFamily, 1.2F, FontStyle.Regular, GraphicsUnit.Millimeter))
@@ -127,7 +127,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SyvaRio
 
                 #endregion
 
-                using (var drareBexLogo = new Bitmap(@".\Resources\Images\DrareBexCard.png"))
+                using (var drareBexLogo = new Bitmap(@"./Resources/Images/DrareBexCard.png"))
                     DrawImage(1, 7, 4, 40, 0, drareBexLogo);                
 
                 DrawEventsDots(subscriptionEventsCount);

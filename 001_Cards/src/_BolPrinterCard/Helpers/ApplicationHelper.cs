@@ -12,17 +12,17 @@ namespace Ixrodex.BolUtils.BolPrinter.Helpers
     {
         public static string GetAppDataFolderPath()
         {
-            return string.Format("{0}\\BolPrinter", System.Environment.GetFolderPath(Environment.SpecialFolder.Personal));
+            return string.Format("{0}/BolPrinter", System.Environment.GetFolderPath(Environment.SpecialFolder.Personal));
         }
 
         public static string GetAppTempFolderPath()
         {
-            return string.Format("{0}\\Temp", GetAppDataFolderPath());
+            return string.Format("{0}/Temp", GetAppDataFolderPath());
         }
 
         public static string GetSettingsFilePath()
         {
-            return string.Format("{0}\\Config.json", GetAppDataFolderPath());
+            return string.Format("{0}/Config.json", GetAppDataFolderPath());
         }
         
 

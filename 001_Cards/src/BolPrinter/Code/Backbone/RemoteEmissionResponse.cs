@@ -157,7 +157,7 @@ namespace Ixrodex.BolUtils.Shared
 
         #region Experimental methods
 
-        private static string StripResponseMessage(string text)
+        internal static string StripResponseMessage(string text)
         {
             if (string.IsNullOrEmpty(text))
                 return "";

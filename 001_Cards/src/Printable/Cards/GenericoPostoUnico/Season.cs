@@ -26,9 +26,9 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnico
         {
             base.SetGraphics(e.Graphics);
 
-            string defaultFontFile = String.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultTextFontFileName);
+            string defaultFontFile = String.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultTextFontFileName);
             // ottiene il nome del font a barre EAN del 100% da utilizzare
-            string barCodeFontFile = String.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultBarCodeFontFileName);
+            string barCodeFontFile = String.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultBarCodeFontFileName);
 
             // Crea la famiglia di font a partire dal file nella cartella dei font
             using (FontFamily defaultFont = FontLoader.LoadFontFamilyFromFile(defaultFontFile))
@@ -94,7 +94,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnico
 
                 base.DrawString(5.0f, 51.0f, -90, codiceFont, "*{0}*", barcode);
 
-                using (Bitmap dotsImg = new Bitmap(@".\Resources\Images\LiveTicketCard.png"))
+                using (Bitmap dotsImg = new Bitmap(@"./Resources/Images/LiveTicketCard.png"))
                     base.DrawImage(1.0f, 7.0f, 4.0f, 40.0f, 0, dotsImg);
 
                 DrawEventsDots(numEventiAbb);

@@ -22,9 +22,9 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.TaltaTia
         {
             base.SetGraphics(e.Graphics);
 
-            string defaultFontFile = String.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultTextFontFileName);
+            string defaultFontFile = String.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultTextFontFileName);
             // ottiene il nome del font a barre EAN del 100% da utilizzare
-            string barCodeFontFile = String.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultBarCodeFontFileName);
+            string barCodeFontFile = String.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultBarCodeFontFileName);
 
             // Crea la famiglia di font a partire dal file nella cartella dei font
             using (FontFamily defaultFont = FontLoader.LoadFontFamilyFromFile(defaultFontFile))
@@ -42,7 +42,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.TaltaTia
                 string barcode = String.Format("*{0:00000000}*", id);
 
                 string downloadLink = String.Format("http://{0}/anag_foto/{1}.jpg", RemoteBolHelper.BolHost, id);
-                string tempFile = String.Format(@"{0}\{1}", ApplicationHelper.GetAppTempFolderPath(), "download.jpg");
+                string tempFile = String.Format(@"{0}/{1}", ApplicationHelper.GetAppTempFolderPath(), "download.jpg");
                 try
                 {
                     using (WebClient webClient = new WebClient())

@@ -27,7 +27,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.TelvoLor
         {
             base.SetGraphics(e.Graphics);
 
-            string defaultFontFile = String.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultTextFontFileName);
+            string defaultFontFile = String.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultTextFontFileName);
 
             // Crea la famiglia di font a partire dal file nella cartella dei font
             using (FontFamily defaultFont = FontLoader.LoadFontFamilyFromFile(defaultFontFile))
@@ -94,7 +94,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.TelvoLor
 
                 base.DrawQrCode(62.0f, 18f, 20, 20, 0, barcode);
 
-                using (Bitmap dotsImg = new Bitmap(@".\Resources\Images\LiveTicketCard.png"))
+                using (Bitmap dotsImg = new Bitmap(@"./Resources/Images/LiveTicketCard.png"))
                     base.DrawImage(1.0f, 7.0f, 4.0f, 40.0f, 0, dotsImg);
 
                 DrawEventsDots(numEventiAbb);

@@ -4,7 +4,6 @@ using System.Drawing.Text;
 using System.IO;
 
 using Ixrodex.BolUtils.Printable;
-using Ixrodex.BolUtils.Printable.Exceptions;
 
 namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.Test
 {
@@ -25,10 +24,10 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.Test
             SetGraphics(e.Graphics);
 
             // Path del font di default
-            string defaultFontPath = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultTextFontFileName);
+            string defaultFontPath = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultTextFontFileName);
 
             // Path del font barcode
-            string barCodeFontPath = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultBarCodeFontFileName);
+            string barCodeFontPath = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultBarCodeFontFileName);
 
             // Utilizzo di default
             using (FontFamily ff = FontLoader.LoadFontFamilyFromFile(defaultFontPath))
@@ -41,7 +40,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.Test
                         using (Font barCode = new Font(barCodeFF, 6f, FontStyle.Regular, GraphicsUnit.Millimeter))
                         {
                             // Immagine di prova
-                            using (Bitmap image = new Bitmap(@".\Resources\Images\foto-test.jpg"))
+                            using (Bitmap image = new Bitmap(@"./Resources/Images/foto-test.jpg"))
                             {                                
                                 DrawImage(3, 3, 20, 20, 0, image);
                             }

@@ -15,8 +15,8 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.Default
         {
             SetGraphics(e.Graphics);
 
-            string textFontFileName = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultTextFontFileName);
-            string barCodeFontFileName = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultBarCodeFontFileName);
+            string textFontFileName = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultTextFontFileName);
+            string barCodeFontFileName = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultBarCodeFontFileName);
 
             using (var textFontFamily = FontLoader.LoadFontFamilyFromFile(textFontFileName))
             using (var barCodeFontFamily = FontLoader.LoadFontFamilyFromFile(barCodeFontFileName))

@@ -23,8 +23,8 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.MibeTra
         {
             SetGraphics(e.Graphics);
 
-            string textFontFileName = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultTextFontFileName);
-            string barCodeFontFileName = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultBarCodeFontFileName);
+            string textFontFileName = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultTextFontFileName);
+            string barCodeFontFileName = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultBarCodeFontFileName);
 
             using (var textFontFamily = FontLoader.LoadFontFamilyFromFile(textFontFileName))
             using (var barCodeFontFamily = FontLoader.LoadFontFamilyFromFile(barCodeFontFileName))
@@ -86,7 +86,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.MibeTra
                 DrawString(HORIZ_OFFSET, LinePosition, 0.0f, mainFont, titleEnterpriseAuthorizedOperatorAddress);
                 DrawString(5, 53.5f, -90, barCode128Font, "*{0}*", codtit);
 
-                using (var img = new System.Drawing.Bitmap(@".\Resources\Images\LiveTicketCard.png"))
+                using (var img = new System.Drawing.Bitmap(@"./Resources/Images/LiveTicketCard.png"))
                 {
                     DrawImage(1.0f, 7.0f, 4.0f, 40.0f, 0.0f, img);
                 }

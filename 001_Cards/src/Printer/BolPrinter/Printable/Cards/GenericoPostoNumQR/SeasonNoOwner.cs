@@ -33,7 +33,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoNumQR
 
 			/* INITIALIZE RESOURCES ***********************************************************************************************************************************/
 			
-			string sansSerifFontFileName = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultTextFontFileName);
+			string sansSerifFontFileName = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultTextFontFileName);
 			using(FontFamily sansSerifFontFamily = FontLoader.LoadFontFamilyFromFile(sansSerifFontFileName))
 			using(Font fontSmallSizeItalic = new Font(sansSerifFontFamily, 1.2f, FontStyle.Regular, GraphicsUnit.Millimeter))
 			using(Font fontMicroSizeRegular = new Font(sansSerifFontFamily, 2f, FontStyle.Regular, GraphicsUnit.Millimeter))
@@ -96,7 +96,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoNumQR
 
 				this.DrawQrCode(62f, 18f, 20f, 20f, 0f, information13);
 
-				using(Bitmap backgroundImage = new Bitmap(@".\Resources\Images\LiveTicketCard.png"))
+				using(Bitmap backgroundImage = new Bitmap(@"./Resources/Images/LiveTicketCard.png"))
 				{
 					this.DrawImage(1.0f, 7.0f, 4.0f, 40.0f, 0f, backgroundImage);
 				}

@@ -23,8 +23,8 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.TelneNex
 
 			/* INITIALIZE RESOURCES ***********************************************************************************************************************************/
 			
-			string sansSerifFontFileName = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultTextFontFileName);
-			string code39FontFileName = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultBarCodeFontFileName);
+			string sansSerifFontFileName = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultTextFontFileName);
+			string code39FontFileName = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultBarCodeFontFileName);
 			using(FontFamily sansSerifFontFamily = FontLoader.LoadFontFamilyFromFile(sansSerifFontFileName))
 			using(FontFamily code39FontFamily = FontLoader.LoadFontFamilyFromFile(code39FontFileName))
 			using(Font fontSmallSizeItalic = new Font(sansSerifFontFamily, 1.9f, FontStyle.Regular, GraphicsUnit.Millimeter))
@@ -83,7 +83,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.TelneNex
 
 				this.DrawString(5.0f, 51.0f, -90f, code39Font, "*{0}*", information13);
 
-				using(Bitmap backgroundImage = new Bitmap(@".\Resources\Images\LiveTicketCard.png"))
+				using(Bitmap backgroundImage = new Bitmap(@"./Resources/Images/LiveTicketCard.png"))
 				{
 					this.DrawImage(1.0f, 7.0f, 4.0f, 40.0f, 0f, backgroundImage);
 				}

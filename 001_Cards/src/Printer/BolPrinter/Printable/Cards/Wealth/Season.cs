@@ -32,7 +32,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.Wealth
 
 			/* INITIALIZE RESOURCES ***********************************************************************************************************************************/
 			
-			string sansSerifFontFileName = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultTextFontFileName);
+			string sansSerifFontFileName = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultTextFontFileName);
 			using(FontFamily sansSerifFontFamily = FontLoader.LoadFontFamilyFromFile(sansSerifFontFileName))
 			using(Font fontSmallSizeItalic = new Font(sansSerifFontFamily, 1.2f, FontStyle.Regular, GraphicsUnit.Millimeter))
 			using(Font fontMicroSizeRegular = new Font(sansSerifFontFamily, 2f, FontStyle.Regular, GraphicsUnit.Millimeter))
@@ -106,7 +106,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.Wealth
 
 				this.DrawVerboseNotes(fontSmallSizeItalic);
 
-				using(Bitmap backgroundImage = new Bitmap(@".\Resources\Images\LiveTicketCard.png"))
+				using(Bitmap backgroundImage = new Bitmap(@"./Resources/Images/LiveTicketCard.png"))
 				{
 					this.DrawImage(1.0f, 7.0f, 4.0f, 40.0f, 0f, backgroundImage);
 				}

@@ -20,8 +20,8 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.AllaRel
         {
             base.SetGraphics(e.Graphics);
 
-            string textFontPath = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultTextFontFileName);
-            string barCodeFontPath = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultBarCodeFontFileName);
+            string textFontPath = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultTextFontFileName);
+            string barCodeFontPath = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultBarCodeFontFileName);
 
             using (FontFamily textFontFamily = FontLoader.LoadFontFamilyFromFile(textFontPath))
             using (FontFamily barCodeFontFamily = FontLoader.LoadFontFamilyFromFile(barCodeFontPath))
@@ -75,7 +75,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.AllaRel
 
                 base.DrawString(5, 51, -90, barCodeFont, "*{0}*", sigfisc);
 
-                using (Bitmap image = new Bitmap(@".\Resources\Images\LiveTicketCard.png"))
+                using (Bitmap image = new Bitmap(@"./Resources/Images/LiveTicketCard.png"))
                     base.DrawImage(1f, 7f, 4f, 40f, 0f, image);
             }
         }

@@ -32,7 +32,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnicoQR
             this.SetGraphics(e.Graphics);
 
             // load the only truetype font
-            string fontFamilyPath = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultTextFontFileName);
+            string fontFamilyPath = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultTextFontFileName);
 
             using (FontFamily myFontFamily = FontLoader.LoadFontFamilyFromFile(fontFamilyPath))
             {
@@ -103,7 +103,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnicoQR
                                 //
                                 // Print background image (scaled)
                                 //
-                                using (Bitmap backgroundImage = new Bitmap(@".\Resources\Images\LiveTicketCard.png"))
+                                using (Bitmap backgroundImage = new Bitmap(@"./Resources/Images/LiveTicketCard.png"))
                                 {
                                     this.DrawImage(1, 7, 4, 40, 0, backgroundImage);
                                 }

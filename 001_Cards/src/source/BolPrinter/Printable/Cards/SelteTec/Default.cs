@@ -31,8 +31,8 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SelteTec
             this.SetGraphics(e.Graphics);
 
             // load the only truetype font
-            string fontFamilyPath = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultTextFontFileName);
-            string barcodeFontPath = string.Format(@".\Resources\Fonts\{0}", FontLoader.DefaultBarCodeFontFileName);
+            string fontFamilyPath = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultTextFontFileName);
+            string barcodeFontPath = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultBarCodeFontFileName);
 
             using (FontFamily myFontFamily = FontLoader.LoadFontFamilyFromFile(fontFamilyPath))
             {
@@ -110,7 +110,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SelteTec
                                         //
                                         // Print background image (scaled)
                                         //
-                                        using (Bitmap backgroundImage = new Bitmap(@".\Resources\Images\LiveTicketCard.png"))
+                                        using (Bitmap backgroundImage = new Bitmap(@"./Resources/Images/LiveTicketCard.png"))
                                         {
                                             this.DrawImage(1, 7, 4, 40, 0, backgroundImage);
                                         }
