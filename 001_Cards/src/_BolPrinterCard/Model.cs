@@ -148,7 +148,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Objects
 
         public bool Logout()
         {
-            _IsLogged = RemoteBolHelper.RequestLogout(ref _SessionCookies);
+            _IsLogged = !RemoteBolHelper.RequestLogout(ref _SessionCookies);
 
             return !_IsLogged;
         }

@@ -602,7 +602,7 @@ namespace Ixrodex.BolUtils.Shared
             string encodedVatCode = HttpUtility.UrlEncode(vatCode);
 
             // query
-            string postData = "Nome={0}&Cognome={1}&Indirizzo={2}&Citta={3}&Provincia={4}&Cap={5}&Email={6}&Telefono={7}";
+            string postData = "Nome={0}&Cognome={1}&Indirizzo={2}&Citta={3}&Provincia={4}&Cap={5}&Email={6}&Telefono={7}&CfPiva={8}";
             string postUrl = String.Format(postData, encodedFirstName, encodedLastName, encodedAddress, encodedCity, encodedProvince, encodedCap, encodedMailAddress, encodedPhoneNumber, encodedVatCode);
 
             string responseData;
