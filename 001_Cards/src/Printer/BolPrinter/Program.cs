@@ -39,9 +39,9 @@ namespace BolPrinter
 
 			bool success = Ixrodex.BolUtils.BolPrinter.Helpers.PrintTester.Print(model,
 				PRINT_TEST_USER, PRINT_TEST_PASS, PRINT_TEST_TEMPLATE,
-				PRINT_TEST_LOCATION_ID1, PRINT_TEST_LOG_ID1, "PDFCreator", true, PRINT_TEST_BGIMAGE,
-				PRINT_TEST_PRINT_PRICE, PRINT_TEST_FORCED_EVENTS_COUNT,
-				PRINT_TEST_LOCATION_ID2, PRINT_TEST_LOG_ID2
+				PRINT_TEST_LOCATION_ID1, PRINT_TEST_LOG_ID1, "PDFCreator", printPrice: PRINT_TEST_PRINT_PRICE, backgroundImage: PRINT_TEST_BGIMAGE,
+				useLandscapeOrientation: true, forcedOtherLocationId: PRINT_TEST_LOCATION_ID2,
+				forcedOtherEmissionId: PRINT_TEST_LOG_ID2, forcedEventsCount: PRINT_TEST_FORCED_EVENTS_COUNT
 			);
 			if(success == false)
 			{
@@ -57,6 +57,13 @@ namespace BolPrinter
 
 		private static void Run()
 		{
+#if DEBUG
+			if(DO_TESTS_AND_EXIT_WHEN_DEBUG_MODE)
+			{
+				typeof(Program).GetMethod("DoTests", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
+				return;
+			}
+#endif
 			RunApplication();
 		}
 
