@@ -103,7 +103,7 @@ namespace Ixrodex.BolUtils.Shared
 
         public static object ToDb(DateTime value, DateTime nullatingValue)
         {
-            if (value == DateTime.MinValue)
+            if (value == nullatingValue)
                 return DBNull.Value;
             else
                 return value;

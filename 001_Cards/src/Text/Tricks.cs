@@ -22,8 +22,8 @@ namespace Ixrodex.BolUtils.Shared.Text
             {
                 return text.Replace("gli abbonamenti", SetCaps("i biglietti", caps))
                            .Replace("degli abbonamenti", SetCaps("dei biglietti", caps))
-                           .Replace("l'abbonamento", SetCaps("il biglietto", caps))
                            .Replace("dell'abbonamento", SetCaps("del biglietto", caps))
+                           .Replace("l'abbonamento", SetCaps("il biglietto", caps))
                            .Replace("abbonamento", SetCaps("biglietto", caps))
                            .Replace("seasons", SetCaps("tickets", caps))
                            .Replace("season", SetCaps("ticket", caps));

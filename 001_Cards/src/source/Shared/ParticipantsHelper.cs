@@ -65,7 +65,7 @@ namespace Ixrodex.BolUtils.Shared
             {
                 //we group the first two as name, the others as surname
                 firstName = String.Format("{0} {1}", parts[0], parts[1]);
-                lastName = String.Format("{0} {1}", parts[2], parts[3]);
+                lastName = String.Join(" ", parts, 2, parts.Length - 2);
             }
 
             return true;
