@@ -517,7 +517,12 @@ namespace Ixrodex.BolUtils.Printable
                 }
                 //Apre il percorso con WebRequest e restituisce l'oggetto Bitmap desiderato.
                 WebRequest imageRequest = WebRequest.Create(imageUri);
-                return new Bitmap(imageRequest.GetResponse().GetResponseStream());
+                //Copia l'immagine e chiude la risposta, che altrimenti terrebbe occupata la connessione al server.
+                using (WebResponse imageResponse = imageRequest.GetResponse())
+                using (Bitmap image = new Bitmap(imageResponse.GetResponseStream()))
+                {
+                    return new Bitmap(image);
+                }
             }
             catch
             {
