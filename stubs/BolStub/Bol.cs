@@ -1,4 +1,4 @@
-// BolStub's data (seeded from BolStubData.json, kept in memory) and the BOL's answers computed from it.
+// BolStub, the stand-in for the BOL (see Program.cs): its data (seeded from BolStubData.json, kept in memory) and the BOL's answers computed from it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
