@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Xunit;
+using Ixrodex.BolUtils.BolPrinter.Objects;
+using Ixrodex.BolUtils.BolPrinter.Printable;
+using Ixrodex.BolUtils.Printable;
+
+namespace BolPrinter.Tests
+{
+    [Collection("Bol")]
+    public class TemplatesTests
+    {
+        public static IEnumerable<object[]> TemplateNames()
+        {
+            return new[]
+            {
+                "Cards.Default.Customer", "Cards.Default.Season",
+                "Cards.GenericoPostoNum.Season", "Cards.GenericoPostoNum.SeasonNoOwner",
+                "Cards.GenericoPostoNumQR.Season", "Cards.GenericoPostoNumQR.SeasonNoOwner",
+                "Cards.GenericoPostoUnico.Season", "Cards.GenericoPostoUnico.SeasonNoOwner",
+                "Cards.GenericoPostoUnicoQR.Season", "Cards.GenericoPostoUnicoQR.SeasonNoOwner",
+                "Cards.Test.Test", "Cards.TalviLix.Season", "Cards.WelneNo.Season", "Cards.ZaltaVan.Season",
+                "Cards.SyvaRio.Season", "Cards.TelneNex.Season", "Cards.SelteTec.Season", "Cards.SelteTecV2.Season",
+                "Cards.MibeTra.Season", "Cards.PelvoNo.Season", "Cards.TaltaTia.Customer", "Cards.TaltaTia.Season",
+                "Cards.NorsaNo.Season", "Cards.TelvoLor.Season", "Cards.AllaRel.Season", "Cards.Wealth.Season",
+            }.Select(name => new object[] { name });
+        }
+
+        [Theory]
+        [MemberData(nameof(TemplateNames))]
+        public void EachTemplatePrintsWhatItDrawsFromItsRow(string templateName)
+        {
+            var model = new Model();
+            DataTable locations, row;
+            Assert.True(model.Login("example_test_user", "<TEST_PASSWORD>"));
+            model.LoadLocationsList(out locations);
+            model.SetLocationId(5047);
+
+            string expected;
+            if (templateName.EndsWith(".Customer"))
+            {
+                model.SetCustomerId(1502);
+                Assert.True(model.LoadCustomerData(out row));
+                expected = string.Format("{0} {1}", row.Rows[0]["Nome"], row.Rows[0]["Cognome"]);
+            }
+            else
+            {
+                Assert.True(model.LoadSeasonEmissionDataByLogId(43116205, false, out row));
+                row.Columns.Add("OpzStampaPrezzo", typeof(bool));
+                row.Rows[0]["OpzStampaPrezzo"] = true;
+                expected = templateName == "Cards.Default.Season" ? "Abbonamento"
+                         : templateName == "Cards.Test.Test" ? "Utente"
+                         : ((string)row.Rows[0]["NomeAbb"]).ToUpper();
+            }
+            model.Logout();
+
+            var printData = new PrintData();
+            printData.Add(row);
+            string[] before = PrintedPdf.Existing();
+
+            Assert.True(CardPrinter.Print(PrintedPdf.Printer, printData, templateName, "", false));
+
+            Assert.Contains(expected, PrintedPdf.Text(PrintedPdf.WaitForNew(before)));
+        }
+
+        [Fact]
+        public void AnUnknownTemplatePrintsNothing()
+        {
+            Assert.False(CardPrinter.Print(PrintedPdf.Printer, new PrintData(), "Cards.Nessuno.Season", "", false));
+        }
+    }
+}
