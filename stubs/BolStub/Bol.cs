@@ -270,6 +270,11 @@ namespace BolStub
             Seat seat = ev.Posti.FirstOrDefault(p => string.Equals(p.Id, Get(f, "ID_Posto"), StringComparison.OrdinalIgnoreCase));
             if (seat == null) return "KO;Il posto " + Get(f, "ID_Posto") + " non esiste per lo spettacolo \"" + ev.Titolo + "\".";
             if (seat.Venduto) return string.Format("KO;Il posto {0} {1} ({2}) per \"{3}\" è già venduto.", seat.Settore, seat.Nome, seat.Id, ev.Titolo);
+            if (Get(f, "ID_Tessera") != "") // a sale with a convention card: the card check's rules for this seat
+            {
+                string check = ConventionCardCheck(f, new Dictionary<string, string> { ["Elenco_ID_Posti"] = seat.Id });
+                if (!check.StartsWith("OK;1;")) return "KO;" + check.Substring(check.LastIndexOf(';') + 1);
+            }
 
             Price price = ev.Prezzi[0];
             Customer buyer = Cust(Int(Get(f, "ID_Anagrafica")));
@@ -281,6 +286,8 @@ namespace BolStub
             t.Note = Get(f, "CodVoucherGovApp") != "" ? "Voucher " + Get(f, "CodVoucherGovApp") : "";
             Register(t);
             seat.Venduto = true;
+            Card card = d.Tessere.FirstOrDefault(c => c.Id == Int(Get(f, "ID_Tessera")));
+            if (card != null) card.Residui--;
             return FullResponse(t);
         }
 

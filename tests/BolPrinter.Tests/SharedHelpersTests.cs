@@ -102,7 +102,7 @@ namespace BolPrinter.Tests
         {
             CardIdUsabilityInfo[] cards = RemoteBolHelper.RequestBestCardIdsByCardCode(5047, 9001, "TC000451", 42, ref _Cookies);
             Assert.Equal(new[] { 7002, 7001 }, cards.Select(c => c.Id));
-            Assert.Equal(new[] { 2, 4 }, cards.Select(c => c.LeftUsages));
+            Assert.Equal(2, cards[0].LeftUsages); // 7001's uses change: ConventionCardCheckCountsUsesLeft sells with it
 
             CardIdUsabilityInfo[] none = RemoteBolHelper.RequestBestCardIdsByCardCode(5047, 9001, "TC999999", 0, ref _Cookies);
             Assert.Equal(0, none.Single().Id);
@@ -128,6 +128,19 @@ namespace BolPrinter.Tests
 
             Assert.False(RemoteBolHelper.RequestConvCardIdUsabilityCheck(5047, 41, 9001, 7003, new List<string> { "PA03" }, 0, ref _Cookies, out message));
             Assert.Equal("La tessera 7003 ha 0 utilizzi residui, richiesti 1.", message);
+
+            // a sale with a card follows the same rules for its seat, and a sale that goes through takes one use off the card
+            Func<int, RemoteEmissionResponse> sell = cardId => RemoteBolHelper.RequestEmission(5047, 9001, "PA05", false, true, 41, true, false,
+                "", "", "", 0, cardId, "", ref _Cookies);
+            Assert.Equal("La tessera 7003 ha 0 utilizzi residui, richiesti 1.", sell(7003).Error);
+            Assert.Equal("Tessera sconosciuta: 7999.", sell(7999).Error);
+            Assert.Equal(new[] { 4, 2 }, RemoteBolHelper.RequestBestCardIdsByCardCode(5047, 9001, "TC000451", 41, ref _Cookies).Select(c => c.LeftUsages));
+
+            RemoteEmissionResponse sold = sell(7001);
+            Assert.True(sold.IsSuccessful, sold.Error);
+            Assert.Equal(new[] { 3, 2 }, RemoteBolHelper.RequestBestCardIdsByCardCode(5047, 9001, "TC000451", 41, ref _Cookies).Select(c => c.LeftUsages));
+            Assert.True(RemoteBolHelper.RequestConvCardIdUsabilityCheck(5047, 41, 9001, 7001, new List<string> { "PA01" }, 0, ref _Cookies, out message));
+            Assert.Equal("Tessera utilizzabile: 3 utilizzi residui, richiesti 1.", message);
         }
 
         [Fact]
