@@ -94,6 +94,7 @@ namespace BolStub
         OpenSeason Open(int id) => d.AbbonamentiOpen.FirstOrDefault(s => s.Id == id);
         Event EventAt(int id, int locationId) => d.Spettacoli.FirstOrDefault(e => e.Id == id && e.IdLocale == locationId);
         Customer Cust(int id) => d.Clienti.FirstOrDefault(c => c.Id == id);
+        Card CardOf(string id) => d.Tessere.FirstOrDefault(c => c.Id == Int(id));
         Fare FareOf(string code) => d.Tariffe.FirstOrDefault(f => f.Codice == code) ?? new Fare { Codice = code, Nome = code, Nota = "" };
         Title BySeal(string seal) => d.Emissioni.FirstOrDefault(t => string.Equals(t.SigFisc, seal, StringComparison.OrdinalIgnoreCase));
 
@@ -286,7 +287,7 @@ namespace BolStub
             t.Note = Get(f, "CodVoucherGovApp") != "" ? "Voucher " + Get(f, "CodVoucherGovApp") : "";
             Register(t);
             seat.Venduto = true;
-            Card card = d.Tessere.FirstOrDefault(c => c.Id == Int(Get(f, "ID_Tessera")));
+            Card card = CardOf(Get(f, "ID_Tessera"));
             if (card != null) card.Residui--;
             return FullResponse(t);
         }
@@ -441,7 +442,7 @@ namespace BolStub
 
         public string ConventionCardCheck(Dictionary<string, string> q, Dictionary<string, string> form)
         {
-            Card card = d.Tessere.FirstOrDefault(c => c.Id == Int(Get(q, "ID_Tessera")));
+            Card card = CardOf(Get(q, "ID_Tessera"));
             if (card == null) return "KO;Tessera sconosciuta: " + Get(q, "ID_Tessera") + ".";
             int loc = Int(Get(q, "ID_Teatro")), season = Int(Get(q, "ID_Abbonamento"));
             if (card.IdLocale != loc) return string.Format("OK;0;La tessera {0} non è valida in questo locale.", card.Id);
