@@ -106,6 +106,16 @@ namespace BolPrinter.Tests
 
             CardIdUsabilityInfo[] none = RemoteBolHelper.RequestBestCardIdsByCardCode(5047, 9001, "TC999999", 0, ref _Cookies);
             Assert.Equal(0, none.Single().Id);
+
+            RemoteBolHelper.SetAreaId("DEMO"); // no demo host in the settings: the request fails
+            try
+            {
+                Assert.Equal(0, RemoteBolHelper.RequestBestCardIdsByCardCode(5047, 9001, "TC000451", 42, ref _Cookies).Single().Id);
+            }
+            finally
+            {
+                RemoteBolHelper.SetAreaId("");
+            }
         }
 
         [Fact]

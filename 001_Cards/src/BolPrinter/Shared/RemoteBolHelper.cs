@@ -644,7 +644,12 @@ namespace Ixrodex.BolUtils.Shared
             string queryUrl = String.Format("{0}?ID_Teatro={1}&ID_Spettacolo={2}&CodTessera={3}&ID_AbbPreferito={4}&Web=1", BolCardQueryUrl, locationId, eventId, cardCode, preferredSeasonId);
 
             string responseData;
-            HttpHelper.MakeHttpGetRequest(queryUrl, ref cookies, out responseData);
+            string responseCode = HttpHelper.MakeHttpGetRequest(queryUrl, ref cookies, out responseData);
+
+            if (IsErrorCode(responseCode) || IsEmptyData(responseData))
+            {
+                return response;
+            }
 
             var dictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(responseData);
 
