@@ -24,12 +24,13 @@ namespace BolPrinter.Tests
                 "Cards.SyvaRio.Season", "Cards.TelneNex.Season", "Cards.SelteTec.Season", "Cards.SelteTecV2.Season",
                 "Cards.MibeTra.Season", "Cards.PelvoNo.Season", "Cards.TaltaTia.Customer", "Cards.TaltaTia.Season",
                 "Cards.NorsaNo.Season", "Cards.TelvoLor.Season", "Cards.AllaRel.Season", "Cards.Wealth.Season",
-            }.Select(name => new object[] { name });
+            }.SelectMany(name => name.EndsWith(".Customer") ? new[] { new object[] { name, true } }
+                                                            : new[] { new object[] { name, true }, new object[] { name, false } });
         }
 
         [Theory]
         [MemberData(nameof(TemplateNames))]
-        public void EachTemplatePrintsWhatItDrawsFromItsRow(string templateName)
+        public void EachTemplatePrintsWhatItDrawsFromItsRow(string templateName, bool withOwnerAddress)
         {
             var model = new Model();
             DataTable locations, row;
@@ -49,6 +50,7 @@ namespace BolPrinter.Tests
                 Assert.True(model.LoadSeasonEmissionDataByLogId(43116205, false, out row));
                 row.Columns.Add("OpzStampaPrezzo", typeof(bool));
                 row.Rows[0]["OpzStampaPrezzo"] = true;
+                if (!withOwnerAddress) row.Rows[0]["IndirizzoTit"] = System.DBNull.Value; // a system owner with no address
                 expected = templateName == "Cards.Default.Season" ? "Abbonamento"
                          : templateName == "Cards.Test.Test" ? "Utente"
                          : ((string)row.Rows[0]["NomeAbb"]).ToUpper();

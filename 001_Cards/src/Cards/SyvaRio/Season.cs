@@ -75,7 +75,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SyvaRio
                 var ticketParFilFis = string.Format("Sigillo: {0}", maindata["SigFisc"]).ToUpper();
                 var ticketEmittedAt = string.Format("Emesso il {0:dd/MM/yyyy} alle ore {0:HH.mm}", maindata["DataOra"]);
                 var ticketEmitter = string.Format("Titolare sistema: {0} - {1}", maindata["NomeTit"], maindata["CfPivaTit"]);
-                var ticketEmitterAdress = (string)maindata["IndirizzoTit"];
+                var ticketEmitterAdress = Convert.ToString(maindata["IndirizzoTit"]);
 
                 var barCodeData = (string)maindata["SigFisc"];
 

@@ -108,7 +108,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.TalviLix
                                         string sealDesc = string.Format("Sigillo: {0}", row["SigFisc"]).ToUpper();
                                         string emissionDesc = string.Format("Emesso il {0:dd/MM/yyyy} alle ore {0:HH.mm}", row["DataOra"]);
                                         string systemOwnerDesc = string.Format("Titolare sistema: {0} - {1}", row["NomeTit"], row["CfPivaTit"]);
-                                        string systemOwnerAddress = (string)row["IndirizzoTit"];
+                                        string systemOwnerAddress = Convert.ToString(row["IndirizzoTit"]);
 
                                         string sealCode = (string)row["SigFisc"];
 

@@ -55,7 +55,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.TelvoLor
                 string riga12 = String.Format("Sigillo: {0}", r["SigFisc"]).ToUpper();
                 string riga13 = String.Format("Emesso il {0:dd/MM/yyyy} alle ore {0:HH.mm}", r["DataOra"]);
                 string riga14 = String.Format("Titolare sistema: {0} - {1}", r["NomeTit"], r["CfPivaTit"]);
-                string riga15 = ((string)r["IndirizzoTit"]);
+                string riga15 = Convert.ToString(r["IndirizzoTit"]);
                 string barcode = ((string)r["SigFisc"]);
                 string riga17 = "Abbonamento valido per le gare interne di:";
                 string riga18 = "Regular Season SuperLega, girone Champions League,";

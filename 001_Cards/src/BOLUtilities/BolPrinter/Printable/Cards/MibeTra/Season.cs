@@ -53,7 +53,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.MibeTra
                 var ticketSealCode = string.Format("Sigillo: {0}", dataRow["SigFisc"]).ToUpper();
                 var date = string.Format("Emesso il {0:dd/MM/yyyy} alle ore {0:HH.mm}", dataRow["DataOra"]);
                 var titleEnterpriseAuthorizedOperator = string.Format("Titolare sistema: {0} - {1}", dataRow["NomeTit"], dataRow["CfPivaTit"]);
-                var titleEnterpriseAuthorizedOperatorAddress = (string)dataRow["IndirizzoTit"];
+                var titleEnterpriseAuthorizedOperatorAddress = Convert.ToString(dataRow["IndirizzoTit"]);
                 var codtit = (string)dataRow["SigFisc"];
 
                 SetLineSpacing(0.4f);

@@ -56,7 +56,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.TelneNex
 				string information9 = string.Format("Sigillo: {0}", row["SigFisc"]).ToUpper();
 				string information10 = string.Format("Emesso il {0:dd/MM/yyyy} alle ore {0:HH.mm}", row["DataOra"]);
 				string information11 = string.Format("Titolare sistema: {0} - {1}", row["NomeTit"], row["CfPivaTit"]);
-				string information12a = (string)row["IndirizzoTit"];
+				string information12a = Convert.ToString(row["IndirizzoTit"]);
 				string information13 = (string)row["SigFisc"];
 
 				this.SetLineSpacing(0.5f);

@@ -46,7 +46,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.AllaRel
                 string fisc = string.Format("Sigillo: {0}", row["SigFisc"]).ToUpper();
                 string dateTime = string.Format("Emesso il {0:dd/MM/yyyy} alle ore {0:HH.mm}", row["DataOra"]);
                 string titolare = string.Format("Titolare sistema: {0} - {1}", row["NomeTit"], row["CfPivaTit"]);
-                string indirizzotit = ((string)row["IndirizzoTit"]);
+                string indirizzotit = Convert.ToString(row["IndirizzoTit"]);
                 string sigfisc = ((string)row["SigFisc"]);
 
                 base.SetLineSpacing(0.5f);

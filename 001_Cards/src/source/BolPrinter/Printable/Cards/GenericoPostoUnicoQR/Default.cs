@@ -63,7 +63,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnicoQR
                                 string fiscalSeal = string.Format("Sigillo: {0}", printData["SigFisc"]).ToUpper();
                                 string emissionDateTime = string.Format("Emesso il {0:dd/MM/yyyy} alle ore {0:HH.mm}", printData["DataOra"]);
                                 string ticketCompany = string.Format("Titolare sistema: {0} - {1}", printData["NomeTit"], printData["CfPivaTit"]);
-                                string ticketAddress = (string)printData["IndirizzoTit"];
+                                string ticketAddress = Convert.ToString(printData["IndirizzoTit"]);
                                 string liveTicketCode = (string)printData["SigFisc"];
 
                                 //
