@@ -63,7 +63,9 @@ namespace BolPrinter.Tests
 
             Assert.True(CardPrinter.Print(PrintedPdf.Printer, printData, templateName, "", false));
 
-            Assert.Contains(expected, PrintedPdf.Text(PrintedPdf.WaitForNew(before)));
+            string text = PrintedPdf.Text(PrintedPdf.WaitForNew(before));
+            Assert.Contains(expected, text);
+            if (templateName.StartsWith("Cards.Generico")) Assert.DoesNotContain("Esempio Sportiva", text); // no team's notes on a generic card
         }
 
         [Fact]

@@ -23,7 +23,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable
 				case "Cards.GenericoPostoNum.SeasonNoOwner":
 					return new Cards.GenericoPostoNum.SeasonNoOwner(printData, backgroundImage);
 				case "Cards.GenericoPostoNumQR.Season":
-					return new Cards.Wealth.Season(printData, backgroundImage);
+					return new Cards.GenericoPostoNumQR.Season(printData, backgroundImage);
 				case "Cards.GenericoPostoNumQR.SeasonNoOwner":
 					return new Cards.GenericoPostoNumQR.SeasonNoOwner(printData, backgroundImage);
 				case "Cards.GenericoPostoUnico.Season":

@@ -116,7 +116,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.Wealth
 			}
 		}
 
-		private void DrawVerboseNotes(Font font)
+		protected virtual void DrawVerboseNotes(Font font)
 		{
 			this.SetLinePosition(38.5f);
 
