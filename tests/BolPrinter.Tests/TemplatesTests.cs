@@ -24,8 +24,9 @@ namespace BolPrinter.Tests
                 "Cards.SyvaRio.Season", "Cards.TelneNex.Season", "Cards.SelteTec.Season", "Cards.SelteTecV2.Season",
                 "Cards.MibeTra.Season", "Cards.PelvoNo.Season", "Cards.TaltaTia.Customer", "Cards.TaltaTia.Season",
                 "Cards.NorsaNo.Season", "Cards.TelvoLor.Season", "Cards.AllaRel.Season", "Cards.Wealth.Season",
-            }.SelectMany(name => name.EndsWith(".Customer") ? new[] { new object[] { name, true } }
-                                                            : new[] { new object[] { name, true }, new object[] { name, false } });
+            }.SelectMany(name => name.EndsWith(".Customer") || name == "Cards.Default.Season" || name == "Cards.Test.Test" // these draw no owner address
+                                 ? new[] { new object[] { name, true } }
+                                 : new[] { new object[] { name, true }, new object[] { name, false } });
         }
 
         [Theory]
