@@ -2,7 +2,8 @@
 // BolPrinter on a machine that can't reach them. It is not the BOL: it answers the requests that BolPrinter's
 // Model and RemoteBolHelper send, in the forms they parse, and the QR requests of Card.CreateQrCodeImage.
 // Its data live in memory, seeded from BolStubData.json (beside the exe, or the path given as second argument);
-// every answer is computed from that data and the request. Run: mono BolStub.exe [port=8085] [data file].
+// every answer is computed from that data and the request. It serves HTTPS with the certificate that Mono's httpcfg
+// installed for its port (README). Run: mono BolStub.exe [port=8085] [data file].
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -53,9 +54,9 @@ namespace BolStub
             bol = new Bol(JsonConvert.DeserializeObject<BolData>(File.ReadAllText(dataPath, Encoding.UTF8)));
 
             var listener = new HttpListener();
-            listener.Prefixes.Add(string.Format("http://*:{0}/", port));
+            listener.Prefixes.Add(string.Format("https://*:{0}/", port));
             listener.Start();
-            Console.WriteLine("BolStub: in ascolto su http://localhost:{0}/ (dati: {1})", port, dataPath);
+            Console.WriteLine("BolStub: in ascolto su https://localhost:{0}/ (dati: {1})", port, dataPath);
 
             while (true)
             {
@@ -121,7 +122,7 @@ namespace BolStub
                 case "/qrcode/encode.ashx":
                     if (!string.Equals(Get(query, "ResponseType"), "url", StringComparison.OrdinalIgnoreCase))
                         return Reply.Text("ResponseType non supportato: usare ResponseType=url", 400);
-                    return Reply.Text(string.Format("http://{0}/qrcode/image.png?Value={1}",
+                    return Reply.Text(string.Format("https://{0}/qrcode/image.png?Value={1}",
                         req.Headers["Host"] ?? req.Url.Authority, Uri.EscapeDataString(Get(query, "Value"))));
                 case "/qrcode/image.png":
                     if (!query.ContainsKey("Value")) return Reply.Text("Parametro Value mancante", 400);

@@ -258,7 +258,7 @@ namespace BolPrinter.Tests
             {
                 File.Delete(jpeg);
             }
-            byte[] served = new WebClient().DownloadData(string.Format("http://localhost:{0}/anag_foto/{1}.jpg", BolStandIn.Port, id));
+            byte[] served = new WebClient().DownloadData(string.Format("https://localhost:{0}/anag_foto/{1}.jpg", BolStandIn.Port, id));
             using (var image = new Bitmap(new MemoryStream(served)))
                 Assert.Equal(new Size(200, 200), image.Size);
 

@@ -168,7 +168,7 @@ namespace BolPrinter.Tests
 
                 Assert.True(model.SaveCustomerPhoto());
 
-                byte[] served = new WebClient().DownloadData(string.Format("http://localhost:{0}/anag_foto/1503.jpg", BolStandIn.Port));
+                byte[] served = new WebClient().DownloadData(string.Format("https://localhost:{0}/anag_foto/1503.jpg", BolStandIn.Port));
                 using (var image = new Bitmap(new MemoryStream(served)))
                     Assert.Equal(new Size(200, 200), image.Size); // the Model's resized upload
             }

@@ -79,7 +79,7 @@ namespace BolPrinter.Tests
         // the emission's data as the gateway gives them to the Model
         private string HolderBySeal(int locationId, string seal)
         {
-            string url = string.Format("http://{0}/Gateway/Comando.asp", RemoteBolHelper.BolHost);
+            string url = string.Format("https://{0}/Gateway/Comando.asp", RemoteBolHelper.BolHost);
             string command = string.Format("Comando={{\"Operazione\":\"CaricaDatiEmissioneAbbonamentoFissoDaSigFisc\",\"IdLocale\":\"{0}\",\"SigFisc\":\"{1}\",\"CercaAnalogo\":\"0\"}}", locationId, seal);
             string data;
             Assert.Equal("OK", HttpHelper.MakeHttpPostRequest(url, command, true, ref _Cookies, out data));

@@ -58,7 +58,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Objects
         public bool ManagePrinting { get { return _ManagePrinting; } }
         public bool ManageSettings { get { return _ManageSettings; } }
 
-        public string BolProxyPageUrl { get { return string.Format("http://{0}/Gateway/{1}", RemoteBolHelper.BolHost, System.Configuration.ConfigurationManager.AppSettings["BolHelper:BolGatewayCommandPageName"]); } } 
+        public string BolProxyPageUrl { get { return string.Format("https://{0}/Gateway/{1}", RemoteBolHelper.BolHost, System.Configuration.ConfigurationManager.AppSettings["BolHelper:BolGatewayCommandPageName"]); } } 
 
         public Model()
         {
@@ -524,7 +524,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Objects
         {
             OptimizeCustomerPhoto();
 
-            string destPage = string.Format("http://{0}/anag_crea_foto.asp?ID={1}", RemoteBolHelper.BolHost, this.CustomerId);
+            string destPage = string.Format("https://{0}/anag_crea_foto.asp?ID={1}", RemoteBolHelper.BolHost, this.CustomerId);
 
             string jsonResponse;
 

@@ -118,7 +118,7 @@ namespace Ixrodex.BolUtils.Shared
             {
                 return
                     String.Format(
-                        "http://{0}/autentica.asp",
+                        "https://{0}/autentica.asp",
                         BolHost);
             }
         }
@@ -129,7 +129,7 @@ namespace Ixrodex.BolUtils.Shared
             {
                 return
                     String.Format(
-                        "http://{0}/logout.asp",
+                        "https://{0}/logout.asp",
                         BolHost);
             }
         }
@@ -140,7 +140,7 @@ namespace Ixrodex.BolUtils.Shared
             {
                 return
                     String.Format(
-                        "http://{0}/SmartAggiorna.asp",
+                        "https://{0}/SmartAggiorna.asp",
                         BolHost);
             }
         }
@@ -151,7 +151,7 @@ namespace Ixrodex.BolUtils.Shared
             {
                 return
                     String.Format(
-                        "http://{0}/SmartRivendi.asp",
+                        "https://{0}/SmartRivendi.asp",
                         BolHost);
             }
         }
@@ -162,7 +162,7 @@ namespace Ixrodex.BolUtils.Shared
             {
                 return
                     String.Format(
-                        "http://{0}/tessera_cerca.asp",
+                        "https://{0}/tessera_cerca.asp",
                         BolHost);
             }
         }
@@ -173,7 +173,7 @@ namespace Ixrodex.BolUtils.Shared
             {
                 return
                     String.Format(
-                        "http://{0}/tessere_op.asp",
+                        "https://{0}/tessere_op.asp",
                         BolHost);
             }
         }
@@ -184,7 +184,7 @@ namespace Ixrodex.BolUtils.Shared
             {
                 return
                     String.Format(
-                        "http://{0}/anag_crea.asp",
+                        "https://{0}/anag_crea.asp",
                         BolHost);
             }
         }
@@ -195,7 +195,7 @@ namespace Ixrodex.BolUtils.Shared
             {
                 return
                     String.Format(
-                        "http://{0}/gateway/DetSeAbbOpenUtilizzabile.asp",
+                        "https://{0}/gateway/DetSeAbbOpenUtilizzabile.asp",
                         BolHost);
             }
         }
@@ -206,7 +206,7 @@ namespace Ixrodex.BolUtils.Shared
             {
                 return
                     String.Format(
-                        "http://{0}/gateway/DetInfoValiditaAbbOpen.asp",
+                        "https://{0}/gateway/DetInfoValiditaAbbOpen.asp",
                         BolHost);
             }
         }
@@ -217,7 +217,7 @@ namespace Ixrodex.BolUtils.Shared
             {
                 return
                     String.Format(
-                        "http://{0}/gateway/DetSeTessConvUtilizzabile.asp",
+                        "https://{0}/gateway/DetSeTessConvUtilizzabile.asp",
                         BolHost);
             }
         }
@@ -810,7 +810,7 @@ namespace Ixrodex.BolUtils.Shared
         public static bool RequestKeepAlive(ref CookieCollection cookies)
         {
             string gatewayKeepAlivePageName = ConfigurationManager.AppSettings["BolHelper:BolGatewayKeepAlivePageName"];
-            string urlWithQuery = String.Format("http://{0}/Gateway/{1}", BolHost, gatewayKeepAlivePageName);
+            string urlWithQuery = String.Format("https://{0}/Gateway/{1}", BolHost, gatewayKeepAlivePageName);
 
             using (CookiesAwareWebClient client = new CookiesAwareWebClient())
             {

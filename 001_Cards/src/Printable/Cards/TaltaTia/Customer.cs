@@ -41,7 +41,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.TaltaTia
                 string email = (string) r["Email"];
                 string barcode = String.Format("*{0:00000000}*", id);
 
-                string downloadLink = String.Format("http://{0}/anag_foto/{1}.jpg", RemoteBolHelper.BolHost, id);
+                string downloadLink = String.Format("https://{0}/anag_foto/{1}.jpg", RemoteBolHelper.BolHost, id);
                 string tempFile = String.Format(@"{0}/{1}", ApplicationHelper.GetAppTempFolderPath(), "download.jpg");
                 try
                 {
