@@ -29,7 +29,7 @@ namespace Ixrodex.BolUtils.Shared
         private const string NET_PADDING_CHAR = "";
 
         private const string BOL_DECIMAL_SEPARATOR = ".";
-        private const string NET_DECIMAL_SEPARTOR = ",";
+        private const string NET_DECIMAL_SEPARATOR = ",";
 
         private const string SERVER_RESPONSE_ERROR = "Si è verificato un errore durante la comunicazione con il server della BOL.";
         private const string SERVER_RESPONSE_EMPTY = "Il server della BOL ha elaborato la richiesta, ma non ha prodotto alcuna risposta.";
@@ -398,22 +398,22 @@ namespace Ixrodex.BolUtils.Shared
                 return RemoteEmissionResponse.MakeSuccessfulPreviewResponse();
             }
             
-            string[] w = splitData[1].Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
+            string[] items = splitData[1].Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
 
-            bool anomalies = w.Length < 48;
+            bool anomalies = items.Length < 48;
             string serverMessage, usefulServerMessage, usefulServerMessage2, usefulServerMessage3, seasonCheckMessage;
             int seasonCheckResult;
             DateTime seasonCheckDateTime;
 
             if (!anomalies)
             {
-                serverMessage = ParseBolResponseItem(w[25], "");
-                usefulServerMessage = ParseBolResponseItem(w[26], "");
-                usefulServerMessage2 = ParseBolResponseItem(w[28], "");
-                usefulServerMessage3 = ParseBolResponseItem(w[29], "");
-                seasonCheckMessage = ParseBolResponseItem(w[33], "");
-                seasonCheckResult = ParseBolResponseItem(w[34], 0);
-                seasonCheckDateTime = ParseBolResponseItem(w[35], "", DateTime.MinValue);
+                serverMessage = ParseBolResponseItem(items[25], "");
+                usefulServerMessage = ParseBolResponseItem(items[26], "");
+                usefulServerMessage2 = ParseBolResponseItem(items[28], "");
+                usefulServerMessage3 = ParseBolResponseItem(items[29], "");
+                seasonCheckMessage = ParseBolResponseItem(items[33], "");
+                seasonCheckResult = ParseBolResponseItem(items[34], 0);
+                seasonCheckDateTime = ParseBolResponseItem(items[35], "", DateTime.MinValue);
             }
             else
             {
@@ -426,8 +426,8 @@ namespace Ixrodex.BolUtils.Shared
                 seasonCheckDateTime = DateTime.MinValue;
             }
 
-            string customerSex = ParseBolResponseItem(w[6], "");
-            int customerReductionLowerBoundAge = ParseBolResponseItem(w[7], 0);
+            string customerSex = ParseBolResponseItem(items[6], "");
+            int customerReductionLowerBoundAge = ParseBolResponseItem(items[7], 0);
 
             string customerCategoryShortCode;
             if (customerSex.Length > 0)
@@ -439,43 +439,43 @@ namespace Ixrodex.BolUtils.Shared
                 customerCategoryShortCode = "";
             }
 
-            string documentPrintedBySystem = ParseBolResponseItem(w[8], "");
-            string lastTransactionTypeDescription = ParseBolResponseItem(w[37], "");
-            string dealerTitleTypeDescription = ParseBolResponseItem(w[45], "");
-            string dealerEventPlaceName = ParseBolResponseItem(w[38], "");
+            string documentPrintedBySystem = ParseBolResponseItem(items[8], "");
+            string lastTransactionTypeDescription = ParseBolResponseItem(items[37], "");
+            string dealerTitleTypeDescription = ParseBolResponseItem(items[45], "");
+            string dealerEventPlaceName = ParseBolResponseItem(items[38], "");
 
-            DateTime dealerEventDateTime = ParseBolResponseItem(w[41], w[42], DateTime.MinValue);
+            DateTime dealerEventDateTime = ParseBolResponseItem(items[41], items[42], DateTime.MinValue);
 
-            string dealerSeatInfo = ParseBolResponseItem(w[43], "");
-            string dealerCustomerCode = ParseBolResponseItem(w[44], "");
+            string dealerSeatInfo = ParseBolResponseItem(items[43], "");
+            string dealerCustomerCode = ParseBolResponseItem(items[44], "");
             string fareCode = ParseBolResponseItem(splitParams[1], "");
-            string locationSystemString = ParseBolResponseItem(w[17], "");
+            string locationSystemString = ParseBolResponseItem(items[17], "");
             int localXmlCustomerId = ParseBolResponseItem(splitParams[2], 0);
-            string customerCode = ParseBolResponseItem(w[19], "");
-            string barcodeData = ParseBolResponseItem(w[10], "");
+            string customerCode = ParseBolResponseItem(items[19], "");
+            string barcodeData = ParseBolResponseItem(items[10], "");
 
             string styledSeatCode;
-            styledSeatCode = ParseBolResponseItem(w[12], "");
-            string[] ab = styledSeatCode.Split(MULTILINE_SEPARATOR);
+            styledSeatCode = ParseBolResponseItem(items[12], "");
+            string[] styledSeatCodeLines = styledSeatCode.Split(MULTILINE_SEPARATOR);
 
-            decimal ticketPrice = ParseBolResponseItem(w[13], new decimal(0));
+            decimal ticketPrice = ParseBolResponseItem(items[13], new decimal(0));
             var vats = new List<decimal>();
-            string[] vatSplit = w[14].Split(MULTILINE_SEPARATOR);
+            string[] vatSplit = items[14].Split(MULTILINE_SEPARATOR);
             foreach (string vatValue in vatSplit)
             {
                 vats.Add(ParseBolResponseItem(vatValue, new decimal(0)));
             }
             decimal[] vatList = vats.ToArray();
 
-            decimal totalTax = ParseBolResponseItem(w[15], new decimal(0));
-            decimal exemptTax = ParseBolResponseItem(w[16], new decimal(0));
-            DateTime eventDateTime = ParseBolResponseItem(w[0], w[1], DateTime.MinValue);
+            decimal totalTax = ParseBolResponseItem(items[15], new decimal(0));
+            decimal exemptTax = ParseBolResponseItem(items[16], new decimal(0));
+            DateTime eventDateTime = ParseBolResponseItem(items[0], items[1], DateTime.MinValue);
 
-            string fareDescription = ParseBolResponseItem(w[3], "");
-            int behaviouralFareTypeId = ParseBolResponseItem(w[4], 0);
-            string eventCode = ParseBolResponseItem(w[22], "");
-            string eventDescription = ParseBolResponseItem(w[23], "");
-            string eventShortDescription = ParseBolResponseItem(w[24], "");
+            string fareDescription = ParseBolResponseItem(items[3], "");
+            int behaviouralFareTypeId = ParseBolResponseItem(items[4], 0);
+            string eventCode = ParseBolResponseItem(items[22], "");
+            string eventDescription = ParseBolResponseItem(items[23], "");
+            string eventShortDescription = ParseBolResponseItem(items[24], "");
 
             return new RemoteEmissionResponse(
                                     true,
@@ -499,7 +499,7 @@ namespace Ixrodex.BolUtils.Shared
                                     localXmlCustomerId,
                                     customerCode,
                                     barcodeData,
-                                    ab,
+                                    styledSeatCodeLines,
                                     ticketPrice,
                                     vatList,
                                     totalTax,
@@ -603,10 +603,10 @@ namespace Ixrodex.BolUtils.Shared
 
             // query
             string postData = "Nome={0}&Cognome={1}&Indirizzo={2}&Citta={3}&Provincia={4}&Cap={5}&Email={6}&Telefono={7}&CfPiva={8}";
-            string postUrl = String.Format(postData, encodedFirstName, encodedLastName, encodedAddress, encodedCity, encodedProvince, encodedCap, encodedMailAddress, encodedPhoneNumber, encodedVatCode);
+            string postDataFormatted = String.Format(postData, encodedFirstName, encodedLastName, encodedAddress, encodedCity, encodedProvince, encodedCap, encodedMailAddress, encodedPhoneNumber, encodedVatCode);
 
             string responseData;
-            string responseCode = HttpHelper.MakeHttpPostRequest(queryUrl, postUrl, true, ref cookies, out responseData);
+            string responseCode = HttpHelper.MakeHttpPostRequest(queryUrl, postDataFormatted, true, ref cookies, out responseData);
             newCustomerRecordId = customerId;
 
             // esamina i valori ricevuti
@@ -703,10 +703,10 @@ namespace Ixrodex.BolUtils.Shared
         public static bool RequestOpenSeasonUsabilityCheck(int locationId, int eventId, string seatOrderCode, int openSeasonLogId, int openSeasonId, int requestedUsagesCount, int userId, ref CookieCollection cookies, out string message)
         {
             string queryUrl = "{0}?ID_Teatro={1}&ID_Spettacolo={2}&Cod_OrdPos={3}&ID_LogAbbOpen={4}&ID_AbbOpen={5}&Num_IngressiRichiesti={6}&ID_Anagrafica={7}";
-            string postUrl = String.Format(queryUrl, BolOpenSeasonUsabilityCheckUrl, locationId, eventId, seatOrderCode, openSeasonLogId, openSeasonId, requestedUsagesCount, userId);
+            string urlWithQuery = String.Format(queryUrl, BolOpenSeasonUsabilityCheckUrl, locationId, eventId, seatOrderCode, openSeasonLogId, openSeasonId, requestedUsagesCount, userId);
 
             string responseData;
-            HttpHelper.MakeHttpGetRequest(postUrl, ref cookies, out responseData);
+            HttpHelper.MakeHttpGetRequest(urlWithQuery, ref cookies, out responseData);
 
             if (IsEmptyData(responseData))
             {
@@ -736,13 +736,13 @@ namespace Ixrodex.BolUtils.Shared
         public static bool RequestConvCardIdUsabilityCheck(int locationId, int seasonId, int eventId, int convCardId, List<string> requestedSeats, int userId, ref CookieCollection cookies, out string message)
         {
             string queryUrl = "{0}?ID_Teatro={1}&ID_Abbonamento={2}&ID_Spettacolo={3}&ID_Tessera={4}&ID_Anagrafica={5}&Web=1";
-            string postUrl = String.Format(queryUrl, BolConventionUsabilityCheckUrl, locationId, seasonId, eventId, convCardId, userId);
+            string urlWithQuery = String.Format(queryUrl, BolConventionUsabilityCheckUrl, locationId, seasonId, eventId, convCardId, userId);
 
             // invia la lista dei posti
             string postData = String.Format("Elenco_ID_Posti={0}", String.Join("|", requestedSeats.ToArray()));
 
             string responseData;
-            HttpHelper.MakeHttpPostRequest(postUrl, postData, true, ref cookies, out responseData);
+            HttpHelper.MakeHttpPostRequest(urlWithQuery, postData, true, ref cookies, out responseData);
 
             if (IsEmptyData(responseData))
             {
@@ -859,15 +859,15 @@ namespace Ixrodex.BolUtils.Shared
             }
             
             // escape di punteggiatura e padding (cifre irrilevanti)
-            string decimalData = responseData.Replace(BOL_PADDING_CHAR, NET_PADDING_CHAR).Replace(BOL_DECIMAL_SEPARATOR, NET_DECIMAL_SEPARTOR);
+            string decimalData = responseData.Replace(BOL_PADDING_CHAR, NET_PADDING_CHAR).Replace(BOL_DECIMAL_SEPARATOR, NET_DECIMAL_SEPARATOR);
 
-            string[] w = decimalData.Split(new char[] { ' ' });
+            string[] words = decimalData.Split(new char[] { ' ' });
 
             string decimalDataNoSpaces;
-            if (w.Length > 1)
+            if (words.Length > 1)
             {
                 // esistono "decimali" anomali a volte: "123.40 SD", "Confermato" e simili
-                decimalDataNoSpaces = w[0];
+                decimalDataNoSpaces = words[0];
             }
             else
             {
@@ -908,9 +908,9 @@ namespace Ixrodex.BolUtils.Shared
             int hour, minute;
             if (!IsEmptyData(responseTime))
             {
-                string[] parameters2 = responseTime.Split(new char[] { '.' });
-                hour = Convert.ToInt32(parameters2[0]);
-                minute = Convert.ToInt32(parameters2[1]);
+                string[] timeParameters = responseTime.Split(new char[] { '.' });
+                hour = Convert.ToInt32(timeParameters[0]);
+                minute = Convert.ToInt32(timeParameters[1]);
             }
             else
             {

@@ -93,7 +93,7 @@ namespace Ixrodex.BolUtils.Shared
         /// <summary>
         /// Costruttore complesso
         /// </summary>
-        public RemoteEmissionResponse(bool isSuccessful, bool isShorVersion, string ownerName, string ownerVatCode, string organizerName, string organizerVatCode, 
+        public RemoteEmissionResponse(bool isSuccessful, bool isShortVersion, string ownerName, string ownerVatCode, string organizerName, string organizerVatCode, 
             string seasonName, string seasonFullCode, int seasonAllowedEntrances, DateTime seasonExpirationDate, string participant, string locationName, string locationTown, 
             string eventTitle, DateTime eventDateTime, string eventNotes, string seatId, string seatName, int seatState, string sectorName, string fareName, string[] extraFareNames, 
             decimal basePrice, decimal[] extraPrices, decimal presaleFee, decimal totalPrice, DateTime emissionDateTime, string systemCode, string systemOwnerName, string systemOwnerVatCode, 
@@ -101,7 +101,7 @@ namespace Ixrodex.BolUtils.Shared
             : this()
         {
             this.IsSuccessful = isSuccessful;
-            this.IsShortVersion = isShorVersion;
+            this.IsShortVersion = isShortVersion;
             this.OwnerName = ownerName;
             this.OwnerVatCode = ownerVatCode;
             this.OrganizerName = organizerName;

@@ -336,13 +336,13 @@ namespace Ixrodex.BolUtils.BolPrinter.Objects
 
         public bool LoadSeasonEmissionDataByLogId(int seasonEmissionId, bool searchForOther, out DataTable data)
         {
-            Hashtable data2 = new Hashtable(1);
-            data2["Operazione"] = "CaricaDatiEmissioneAbbonamentoFissoDaUnid";
-            data2["IdLocale"] = LocationId.ToString();
-            data2["IdLog"] = seasonEmissionId.ToString();
-            data2["CercaAnalogo"] = searchForOther ? "1" : "0";
+            Hashtable command = new Hashtable(1);
+            command["Operazione"] = "CaricaDatiEmissioneAbbonamentoFissoDaUnid";
+            command["IdLocale"] = LocationId.ToString();
+            command["IdLog"] = seasonEmissionId.ToString();
+            command["CercaAnalogo"] = searchForOther ? "1" : "0";
 
-            string dataSerialized = string.Format("Comando={0}", json.JParser.encode(data2));
+            string dataSerialized = string.Format("Comando={0}", json.JParser.encode(command));
 
             string responseData;
             HttpHelper.MakeHttpPostRequest(this.BolProxyPageUrl, dataSerialized, true, ref _SessionCookies, out responseData);
@@ -352,13 +352,13 @@ namespace Ixrodex.BolUtils.BolPrinter.Objects
 
         public bool LoadSeasonEmissionDataBySigFisc(string sigFisc, bool searchForOther, out DataTable data)
         {
-            Hashtable data2 = new Hashtable(1);
-            data2["Operazione"] = "CaricaDatiEmissioneAbbonamentoFissoDaSigFisc";
-            data2["IdLocale"] = LocationId.ToString();
-            data2["SigFisc"] = sigFisc;
-            data2["CercaAnalogo"] = searchForOther ? "1" : "0";
+            Hashtable command = new Hashtable(1);
+            command["Operazione"] = "CaricaDatiEmissioneAbbonamentoFissoDaSigFisc";
+            command["IdLocale"] = LocationId.ToString();
+            command["SigFisc"] = sigFisc;
+            command["CercaAnalogo"] = searchForOther ? "1" : "0";
 
-            string dataSerialized = string.Format("Comando={0}", json.JParser.encode(data2));
+            string dataSerialized = string.Format("Comando={0}", json.JParser.encode(command));
 
             string responseData;
             HttpHelper.MakeHttpPostRequest(this.BolProxyPageUrl, dataSerialized, true, ref _SessionCookies, out responseData);
@@ -459,11 +459,11 @@ namespace Ixrodex.BolUtils.BolPrinter.Objects
             data.Columns.Add("Categoria");
             data.Columns.Add("CfPiva");
             
-            Hashtable data2 = new Hashtable(1);
-            data2["Operazione"] = "CaricaDatiCliente";
-            data2["IdCliente"] = CustomerId.ToString();
+            Hashtable command = new Hashtable(1);
+            command["Operazione"] = "CaricaDatiCliente";
+            command["IdCliente"] = CustomerId.ToString();
             
-            string dataSerialized = string.Format("Comando={0}", json.JParser.encode(data2));
+            string dataSerialized = string.Format("Comando={0}", json.JParser.encode(command));
 
             string responseData;
             HttpHelper.MakeHttpPostRequest(this.BolProxyPageUrl, dataSerialized, true, ref _SessionCookies, out responseData);

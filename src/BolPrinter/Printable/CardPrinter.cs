@@ -76,16 +76,16 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable
 
 		public static bool Print(string printerName, PrintData printData, string cardTemplateName, string backgroundImage, bool useLandscapeOrientation)
 		{
-			bool round = false;
+			bool printed = false;
 			using(Card printableCard = GetPrintableCardByName(cardTemplateName, printData, backgroundImage))
 			{
 				if(printableCard == null)
 					return false;
 
 				printableCard.Print(printerName, useLandscapeOrientation);
-				round = true;
+				printed = true;
 			}
-			return round;
+			return printed;
 		}
 	}
 }
