@@ -35,10 +35,10 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoNumQR
 			
 			string sansSerifFontFileName = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultTextFontFileName);
 			using(FontFamily sansSerifFontFamily = FontLoader.LoadFontFamilyFromFile(sansSerifFontFileName))
-			using(Font fontSmallSizeItalic = new Font(sansSerifFontFamily, 1.2f, FontStyle.Regular, GraphicsUnit.Millimeter))
-			using(Font fontMicroSizeRegular = new Font(sansSerifFontFamily, 2f, FontStyle.Regular, GraphicsUnit.Millimeter))
+			using(Font fontMicroSizeRegular = new Font(sansSerifFontFamily, 1.2f, FontStyle.Regular, GraphicsUnit.Millimeter))
+			using(Font fontSmallSizeRegular = new Font(sansSerifFontFamily, 2f, FontStyle.Regular, GraphicsUnit.Millimeter))
 			using(Font fontNormalSizeBold = new Font(sansSerifFontFamily, 2.5f, FontStyle.Bold, GraphicsUnit.Millimeter))
-			using(Font fontNormalSizeRegular = new Font(sansSerifFontFamily, 3f, FontStyle.Bold, GraphicsUnit.Millimeter))
+			using(Font fontBigSizeBold = new Font(sansSerifFontFamily, 3f, FontStyle.Bold, GraphicsUnit.Millimeter))
 			{
 				/* CALCULATE ELEMENTS POSITIONS AND SIZES ***************************************************************************************************************/
 				
@@ -72,27 +72,27 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoNumQR
 
 				this.SetLineSpacing(0.4f);
 				this.SetLinePosition(VERT_OFFSET);
-				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontMicroSizeRegular, information1);
+				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontSmallSizeRegular, information1);
 				this.AddLinePosition(SEPARATOR_LINE_HEIGHT);
-				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontNormalSizeRegular, information12);
+				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontBigSizeBold, information12);
 				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontNormalSizeBold, information2);
 				this.AddLinePosition(SEPARATOR_LINE_HEIGHT);
 				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontNormalSizeBold, information3);
 				this.AddLinePosition(SEPARATOR_LINE_HEIGHT);
 
-				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontMicroSizeRegular, information5);
-				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontMicroSizeRegular, information55);
-				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontMicroSizeRegular, information56);
+				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontSmallSizeRegular, information5);
+				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontSmallSizeRegular, information55);
+				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontSmallSizeRegular, information56);
 				this.AddLinePosition(SEPARATOR_LINE_HEIGHT);
-				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontMicroSizeRegular, information65);
-				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontMicroSizeRegular, information6);
-				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontMicroSizeRegular, information7);
+				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontSmallSizeRegular, information65);
+				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontSmallSizeRegular, information6);
+				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontSmallSizeRegular, information7);
 				this.AddLinePosition(SEPARATOR_LINE_HEIGHT);
-				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontSmallSizeItalic, information8);
-				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontSmallSizeItalic, information9);
-				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontSmallSizeItalic, information10);
-				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontSmallSizeItalic, information11);
-				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontSmallSizeItalic, information12a);
+				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontMicroSizeRegular, information8);
+				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontMicroSizeRegular, information9);
+				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontMicroSizeRegular, information10);
+				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontMicroSizeRegular, information11);
+				this.DrawString(HORIZ_OFFSET, this.LinePosition, 0f, fontMicroSizeRegular, information12a);
 
 				this.DrawQrCode(62f, 18f, 20f, 20f, 0f, information13);
 

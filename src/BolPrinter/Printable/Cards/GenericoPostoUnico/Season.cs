@@ -39,7 +39,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnico
             using (Font titoliFont4 = new Font(defaultFont, 3, FontStyle.Bold, GraphicsUnit.Millimeter))
             using (Font codiceFont = new Font(barCodeFont, 5.5f, FontStyle.Regular, GraphicsUnit.Millimeter))
             {
-                // Riga singola resided
+                // Riga singola
                 DataRow r = this.PrintData[0];
 
                 int uNId1 = (int) r["UNID1"];
@@ -48,8 +48,8 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnico
                 string riga02 = ((string)r["NomeAbb"]).ToUpper();
                 int numEventiAbb = (int) r["NumEventiAbb"];
                 string riga03 = String.Format("Cod.: {0}/{1}, valido per {2} eventi", r["CodAbb"], r["ProgrAbb"], numEventiAbb);
-                string istitolare = ((string) r["TitolareAbb"]).ToUpper();
-                string riga04 = String.Format("Titolare: {0}", istitolare);
+                string titolare = ((string) r["TitolareAbb"]).ToUpper();
+                string riga04 = String.Format("Titolare: {0}", titolare);
                 string riga05 = String.Format("{0} a {1}", r["NomeLocale"], r["ComuneLocale"]);
                 string riga06 = ((string)r["NomeSettore"]);
                 string riga07 = String.Format("Abbonamento n. {0}", r["Numero"]);

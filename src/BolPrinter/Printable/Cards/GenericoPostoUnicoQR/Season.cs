@@ -70,10 +70,10 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnicoQR
                 var ticketTotal = string.Format("TOTALE: € {0:#,##0.00}", maindata["Prezzo"]);
 
                 var ticketCardInfo = string.Format("Carta / progressivo: {0}/{1}", maindata["CodCarta"], maindata["ProgrCarta"]);
-                var ticketParFilFis = string.Format("Sigillo: {0}", maindata["SigFisc"]).ToUpper();
+                var ticketSeal = string.Format("Sigillo: {0}", maindata["SigFisc"]).ToUpper();
                 var ticketEmittedAt = string.Format("Emesso il {0:dd/MM/yyyy} alle ore {0:HH.mm}", maindata["DataOra"]);
                 var ticketEmitter = string.Format("Titolare sistema: {0} - {1}", maindata["NomeTit"], maindata["CfPivaTit"]);
-                var ticketEmitterAdress = Convert.ToString(maindata["IndirizzoTit"]);
+                var ticketEmitterAddress = Convert.ToString(maindata["IndirizzoTit"]);
 
                 var barCodeData = (string)maindata["SigFisc"];
 
@@ -112,10 +112,10 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnicoQR
                 AddLinePosition(SEPARATOR_LINE_HEIGHT);
 
                 DrawString(HORIZ_OFFSET, LinePosition, 0, smallFont, ticketCardInfo);
-                DrawString(HORIZ_OFFSET, LinePosition, 0, smallFont, ticketParFilFis);
+                DrawString(HORIZ_OFFSET, LinePosition, 0, smallFont, ticketSeal);
                 DrawString(HORIZ_OFFSET, LinePosition, 0, smallFont, ticketEmittedAt);
                 DrawString(HORIZ_OFFSET, LinePosition, 0, smallFont, ticketEmitter);
-                DrawString(HORIZ_OFFSET, LinePosition, 0, smallFont, ticketEmitterAdress);
+                DrawString(HORIZ_OFFSET, LinePosition, 0, smallFont, ticketEmitterAddress);
 
                 #endregion
 

@@ -23,8 +23,8 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnicoQR
         public SeasonNoOwner(PrintData printData, string backgroundImage)
             : base(printData, backgroundImage)
         {
-            string paperRollTitle = string.Format("Cards.GenericoPostoUnicoQR.SeasonNoOwner.{0:000000000}", printData[0]["UNID1"]);
-            this.SetTitle(paperRollTitle);
+            string cardTitle = string.Format("Cards.GenericoPostoUnicoQR.SeasonNoOwner.{0:000000000}", printData[0]["UNID1"]);
+            this.SetTitle(cardTitle);
         }
 
         protected override void PrintPage(object sender, PrintPageEventArgs e)
@@ -44,27 +44,27 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnicoQR
                         {
                             using (Font bigFont = new Font(myFontFamily, 3.0f, FontStyle.Bold, GraphicsUnit.Millimeter))
                             {
-                                DataRow printData = this.PrintData[0];
+                                DataRow row = this.PrintData[0];
 
-                                int multiplicityId = (int)printData["UNID1"];
+                                int multiplicityId = (int)row["UNID1"];
 
-                                string orgCompany = string.Format("Organizzatore: {0} - {1}", printData["NomeOrg"], printData["CfPivaOrg"]);
-                                string abbCardName = ((string)printData["NomeAbb"]).ToUpper();
-                                int abbEventsCount = (int)printData["NumEventiAbb"];
-                                string abbCode = string.Format("Cod.: {0}/{1}, valido per {2} eventi", printData["CodAbb"], printData["ProgrAbb"], abbEventsCount);
+                                string orgCompany = string.Format("Organizzatore: {0} - {1}", row["NomeOrg"], row["CfPivaOrg"]);
+                                string abbCardName = ((string)row["NomeAbb"]).ToUpper();
+                                int abbEventsCount = (int)row["NumEventiAbb"];
+                                string abbCode = string.Format("Cod.: {0}/{1}, valido per {2} eventi", row["CodAbb"], row["ProgrAbb"], abbEventsCount);
                                 string abbCardHolder = "Titolare:";
-                                string locData = string.Format("{0} a {1}", printData["NomeLocale"], printData["ComuneLocale"]);
-                                string eventAreaName = (string)printData["NomeSettore"];
-                                string eventSeatName = string.Format("Posto n. {0}", printData["Numero"]);
-                                string tariff = ((string)printData["NomeTariffa"]).ToUpper();
-                                string tariffPrice = string.Format("PREZZO: \x20AC {0:#,##0.00} + PREV: \x20AC {1:#,##0.00}", printData["Netto"], printData["Prevendita"]);
-                                string ticketPrice = string.Format("TOTALE: \x20AC {0:#,##0.00}", printData["Prezzo"]);
-                                string ticketCode = string.Format("Carta / progressivo: {0}/{1}", printData["CodCarta"], printData["ProgrCarta"]);
-                                string fiscalSeal = string.Format("Sigillo: {0}", printData["SigFisc"]).ToUpper();
-                                string emissionDateTime = string.Format("Emesso il {0:dd/MM/yyyy} alle ore {0:HH.mm}", printData["DataOra"]);
-                                string ticketCompany = string.Format("Titolare sistema: {0} - {1}", printData["NomeTit"], printData["CfPivaTit"]);
-                                string ticketAddress = Convert.ToString(printData["IndirizzoTit"]);
-                                string liveTicketCode = (string)printData["SigFisc"];
+                                string locData = string.Format("{0} a {1}", row["NomeLocale"], row["ComuneLocale"]);
+                                string eventAreaName = (string)row["NomeSettore"];
+                                string eventSeatName = string.Format("Posto n. {0}", row["Numero"]);
+                                string tariff = ((string)row["NomeTariffa"]).ToUpper();
+                                string tariffPrice = string.Format("PREZZO: \x20AC {0:#,##0.00} + PREV: \x20AC {1:#,##0.00}", row["Netto"], row["Prevendita"]);
+                                string ticketPrice = string.Format("TOTALE: \x20AC {0:#,##0.00}", row["Prezzo"]);
+                                string ticketCode = string.Format("Carta / progressivo: {0}/{1}", row["CodCarta"], row["ProgrCarta"]);
+                                string fiscalSeal = string.Format("Sigillo: {0}", row["SigFisc"]).ToUpper();
+                                string emissionDateTime = string.Format("Emesso il {0:dd/MM/yyyy} alle ore {0:HH.mm}", row["DataOra"]);
+                                string ticketCompany = string.Format("Titolare sistema: {0} - {1}", row["NomeTit"], row["CfPivaTit"]);
+                                string ticketAddress = Convert.ToString(row["IndirizzoTit"]);
+                                string liveTicketCode = (string)row["SigFisc"];
 
                                 //
                                 // Print data

@@ -32,65 +32,65 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.MibeTra
             using (var secondaryFont = new System.Drawing.Font(textFontFamily, 2.0f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Millimeter))
             using (var headerBoldFont = new System.Drawing.Font(textFontFamily, 2.5f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Millimeter))
             using (var headerBiggerBoldFont = new System.Drawing.Font(textFontFamily, 3.0f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Millimeter))
-            using (var ticketAuthorizedOperatorNotesFont = new System.Drawing.Font(textFontFamily, 1.7f, System.Drawing.FontStyle.Italic, System.Drawing.GraphicsUnit.Millimeter))
-            using (var barCode128Font = new System.Drawing.Font(barCodeFontFamily, 6f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Millimeter))
+            using (var tariffNotesFont = new System.Drawing.Font(textFontFamily, 1.7f, System.Drawing.FontStyle.Italic, System.Drawing.GraphicsUnit.Millimeter))
+            using (var barCodeFont = new System.Drawing.Font(barCodeFontFamily, 6f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Millimeter))
             {
                 var dataRow = PrintData[0];
                 int unId = (int)dataRow["UNID1"];
 
-                var ticketEnterpriseAuthorizedOperator = string.Format("Organizzatore: {0} - {1}", dataRow["NomeOrg"], dataRow["CfPivaOrg"]);
-                var eventName = ((string)dataRow["NomeAbb"]).ToUpper();
-                int ticketsCount = (int)dataRow["NumEventiAbb"];
-                var ticketCode = string.Format("Cod.: {0}/{1}, valido per {2} eventi", dataRow["CodAbb"], dataRow["ProgrAbb"], ticketsCount);
-                var eventLocationCode = string.Format("{0} a {1}", dataRow["NomeLocale"], dataRow["ComuneLocale"]);
-                var subscriptionType = (string)dataRow["NomeSettore"];
-                var subscriptionZone = (string)dataRow["NomePosto"];
+                var organizer = string.Format("Organizzatore: {0} - {1}", dataRow["NomeOrg"], dataRow["CfPivaOrg"]);
+                var seasonName = ((string)dataRow["NomeAbb"]).ToUpper();
+                int eventsCount = (int)dataRow["NumEventiAbb"];
+                var ticketCode = string.Format("Cod.: {0}/{1}, valido per {2} eventi", dataRow["CodAbb"], dataRow["ProgrAbb"], eventsCount);
+                var location = string.Format("{0} a {1}", dataRow["NomeLocale"], dataRow["ComuneLocale"]);
+                var sectorName = (string)dataRow["NomeSettore"];
+                var seatName = (string)dataRow["NomePosto"];
                 var tariff = ((string)dataRow["NomeTariffa"]).ToUpper();
                 var tariffNotes = TextHelper.SplitText((string)dataRow["NotaTariffa"], MAX_NOTES_LENGTH);
                 var priceComposite = string.Format("PREZZO: € {0:#,##0.00} + PREV: € {1:#,##0.00}", dataRow["Netto"], dataRow["Prevendita"]);
                 var price = string.Format("TOTALE: € {0:#,##0.00}", dataRow["Prezzo"]);
                 var ticketCodeComposite = string.Format("Carta / progressivo: {0}/{1}", dataRow["CodCarta"], dataRow["ProgrCarta"]);
                 var ticketSealCode = string.Format("Sigillo: {0}", dataRow["SigFisc"]).ToUpper();
-                var date = string.Format("Emesso il {0:dd/MM/yyyy} alle ore {0:HH.mm}", dataRow["DataOra"]);
-                var titleEnterpriseAuthorizedOperator = string.Format("Titolare sistema: {0} - {1}", dataRow["NomeTit"], dataRow["CfPivaTit"]);
-                var titleEnterpriseAuthorizedOperatorAddress = Convert.ToString(dataRow["IndirizzoTit"]);
-                var codtit = (string)dataRow["SigFisc"];
+                var emissionDate = string.Format("Emesso il {0:dd/MM/yyyy} alle ore {0:HH.mm}", dataRow["DataOra"]);
+                var systemOwner = string.Format("Titolare sistema: {0} - {1}", dataRow["NomeTit"], dataRow["CfPivaTit"]);
+                var systemOwnerAddress = Convert.ToString(dataRow["IndirizzoTit"]);
+                var seal = (string)dataRow["SigFisc"];
 
                 SetLineSpacing(0.4f);
                 SetLinePosition(VERT_OFFSET);
-                DrawString(HORIZ_OFFSET, LinePosition, 0.0f, secondaryFont, ticketEnterpriseAuthorizedOperator);
+                DrawString(HORIZ_OFFSET, LinePosition, 0.0f, secondaryFont, organizer);
                 AddLinePosition(SEPARATOR_LINE_HEIGHT);
-                DrawString(HORIZ_OFFSET, LinePosition, 0.0f, headerBiggerBoldFont, eventName);
+                DrawString(HORIZ_OFFSET, LinePosition, 0.0f, headerBiggerBoldFont, seasonName);
                 DrawString(HORIZ_OFFSET, LinePosition, 0.0f, headerBoldFont, ticketCode);
                 AddLinePosition(SEPARATOR_LINE_HEIGHT);
-                DrawString(HORIZ_OFFSET, LinePosition, 0.0f, secondaryFont, eventLocationCode);
-                DrawString(HORIZ_OFFSET, LinePosition, 0.0f, secondaryFont, subscriptionType);
-                DrawString(HORIZ_OFFSET, LinePosition, 0.0f, secondaryFont, subscriptionZone);
+                DrawString(HORIZ_OFFSET, LinePosition, 0.0f, secondaryFont, location);
+                DrawString(HORIZ_OFFSET, LinePosition, 0.0f, secondaryFont, sectorName);
+                DrawString(HORIZ_OFFSET, LinePosition, 0.0f, secondaryFont, seatName);
                 AddLinePosition(SEPARATOR_LINE_HEIGHT);
                 DrawString(HORIZ_OFFSET, LinePosition, 0.0f, secondaryFont, tariff);
                 if (tariffNotes.Length > 0)
                 {
-                    DrawString(HORIZ_OFFSET, LinePosition, 0.0f, ticketAuthorizedOperatorNotesFont, tariffNotes[0]);
+                    DrawString(HORIZ_OFFSET, LinePosition, 0.0f, tariffNotesFont, tariffNotes[0]);
                 }
                 if (tariffNotes.Length > 1)
                 {
-                    DrawString(HORIZ_OFFSET, LinePosition, 0.0f, ticketAuthorizedOperatorNotesFont, tariffNotes[1]);
+                    DrawString(HORIZ_OFFSET, LinePosition, 0.0f, tariffNotesFont, tariffNotes[1]);
                 }
                 DrawString(HORIZ_OFFSET, LinePosition, 0.0f, secondaryFont, price);
                 DrawString(HORIZ_OFFSET, LinePosition, 0.0f, secondaryFont, priceComposite);
                 AddLinePosition(SEPARATOR_LINE_HEIGHT);
                 DrawString(HORIZ_OFFSET, LinePosition, 0.0f, mainFont, ticketCodeComposite);
                 DrawString(HORIZ_OFFSET, LinePosition, 0.0f, mainFont, ticketSealCode);
-                DrawString(HORIZ_OFFSET, LinePosition, 0.0f, mainFont, date);
-                DrawString(HORIZ_OFFSET, LinePosition, 0.0f, mainFont, titleEnterpriseAuthorizedOperator);
-                DrawString(HORIZ_OFFSET, LinePosition, 0.0f, mainFont, titleEnterpriseAuthorizedOperatorAddress);
-                DrawString(5, 53.5f, -90, barCode128Font, "*{0}*", codtit);
+                DrawString(HORIZ_OFFSET, LinePosition, 0.0f, mainFont, emissionDate);
+                DrawString(HORIZ_OFFSET, LinePosition, 0.0f, mainFont, systemOwner);
+                DrawString(HORIZ_OFFSET, LinePosition, 0.0f, mainFont, systemOwnerAddress);
+                DrawString(5, 53.5f, -90, barCodeFont, "*{0}*", seal);
 
                 using (var img = new System.Drawing.Bitmap(@"./Resources/Images/LiveTicketCard.png"))
                 {
                     DrawImage(1.0f, 7.0f, 4.0f, 40.0f, 0.0f, img);
                 }
-                DrawEventsDots(ticketsCount);
+                DrawEventsDots(eventsCount);
             }
         }
 
@@ -109,17 +109,17 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.MibeTra
                 firstRowEventsCount = eventsCount;
                 secondRowEventsCount = 0;
             }
-            float arrayHeight = 0.0f;
+            float span = 0.0f;
             if (firstRowEventsCount > 0)
             {
                 var labels = PrepareNumberedLabels(1, firstRowEventsCount, 1);
-                arrayHeight = DrawDotsArray(HORIZ_OFFSET, 2.0f, DOT_DIAMETER, false, labels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, arrayHeight);
+                span = DrawDotsArray(HORIZ_OFFSET, 2.0f, DOT_DIAMETER, false, labels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, span);
                 DrawLine(HORIZ_OFFSET, 6, DOTS_ARRAY_WIDTH, 0.0f);
             }
             if (secondRowEventsCount > 0)
             {
                 var labels = PrepareNumberedLabels(1 + firstRowEventsCount, firstRowEventsCount + secondRowEventsCount, 1);
-                arrayHeight = DrawDotsArray(HORIZ_OFFSET, 48.0f, DOT_DIAMETER, false, labels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, arrayHeight);
+                span = DrawDotsArray(HORIZ_OFFSET, 48.0f, DOT_DIAMETER, false, labels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, span);
                 DrawLine(HORIZ_OFFSET, 47, DOTS_ARRAY_WIDTH, 0.0f);
             }
         }

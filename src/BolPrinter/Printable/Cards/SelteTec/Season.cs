@@ -22,8 +22,8 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SelteTec
         public Season(PrintData printData, string backgroundImage)
             : base(printData, backgroundImage)
         {
-            string paperRollTitle = string.Format("Cards.SelteTec.Season.{0:000000000}", printData[0]["UNID1"]);
-            this.SetTitle(paperRollTitle);
+            string cardTitle = string.Format("Cards.SelteTec.Season.{0:000000000}", printData[0]["UNID1"]);
+            this.SetTitle(cardTitle);
         }
 
         protected override void PrintPage(object sender, PrintPageEventArgs e)
@@ -48,30 +48,30 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SelteTec
                                 {
                                     using (Font normalBarcodeFont = new Font(barcodeFontFamily, 5.5f, FontStyle.Regular, GraphicsUnit.Millimeter))
                                     {
-                                        DataRow printData = this.PrintData[0];
+                                        DataRow row = this.PrintData[0];
 
-                                        int multiplicityId = (int)printData["UNID1"];
+                                        int multiplicityId = (int)row["UNID1"];
 
-                                        string orgCompany = string.Format("Organizzatore: {0} - {1}", printData["NomeOrg"], printData["CfPivaOrg"]);
-                                        string abbCardName = ((string)printData["NomeAbb"]).ToUpper();
-                                        int abbEventsCount = (int)printData["NumEventiAbb"];
-                                        string abbCode = string.Format("Cod.: {0}/{1}, valido per {2} eventi", printData["CodAbb"], printData["ProgrAbb"], abbEventsCount);
+                                        string orgCompany = string.Format("Organizzatore: {0} - {1}", row["NomeOrg"], row["CfPivaOrg"]);
+                                        string abbCardName = ((string)row["NomeAbb"]).ToUpper();
+                                        int abbEventsCount = (int)row["NumEventiAbb"];
+                                        string abbCode = string.Format("Cod.: {0}/{1}, valido per {2} eventi", row["CodAbb"], row["ProgrAbb"], abbEventsCount);
 
-                                        string abbCardHolderName = ((string)printData["TitolareAbb"]).ToUpper();
+                                        string abbCardHolderName = ((string)row["TitolareAbb"]).ToUpper();
                                         string abbCardHolderToPrint = string.Format("Titolare: {0}", abbCardHolderName);
 
-                                        string locData = string.Format("{0} a {1}", printData["NomeLocale"], printData["ComuneLocale"]);
-                                        string eventAreaName = (string)printData["NomeSettore"];
-                                        string eventSeatName = (string)printData["NomePosto"];
-                                        string tariff = ((string)printData["NomeTariffa"]).ToUpper();
-                                        string tariffPrice = string.Format("PREZZO: \x20AC {0:#,##0.00} + PREV: \x20AC {1:#,##0.00}", printData["Netto"], printData["Prevendita"]);
-                                        string ticketPrice = string.Format("TOTALE: \x20AC {0:#,##0.00}", printData["Prezzo"]);
-                                        string ticketCode = string.Format("Carta / progressivo: {0}/{1}", printData["CodCarta"], printData["ProgrCarta"]);
-                                        string fiscalSeal = string.Format("Sigillo: {0}", printData["SigFisc"]).ToUpper();
-                                        string emissionDateTime = string.Format("Emesso il {0:dd/MM/yyyy} alle ore {0:HH.mm}", printData["DataOra"]);
-                                        string ticketCompany = string.Format("Titolare sistema: {0} - {1}", printData["NomeTit"], printData["CfPivaTit"]);
-                                        string ticketAddress = Convert.ToString(printData["IndirizzoTit"]);
-                                        string liveTicketCode = (string)printData["SigFisc"];
+                                        string locData = string.Format("{0} a {1}", row["NomeLocale"], row["ComuneLocale"]);
+                                        string eventAreaName = (string)row["NomeSettore"];
+                                        string eventSeatName = (string)row["NomePosto"];
+                                        string tariff = ((string)row["NomeTariffa"]).ToUpper();
+                                        string tariffPrice = string.Format("PREZZO: \x20AC {0:#,##0.00} + PREV: \x20AC {1:#,##0.00}", row["Netto"], row["Prevendita"]);
+                                        string ticketPrice = string.Format("TOTALE: \x20AC {0:#,##0.00}", row["Prezzo"]);
+                                        string ticketCode = string.Format("Carta / progressivo: {0}/{1}", row["CodCarta"], row["ProgrCarta"]);
+                                        string fiscalSeal = string.Format("Sigillo: {0}", row["SigFisc"]).ToUpper();
+                                        string emissionDateTime = string.Format("Emesso il {0:dd/MM/yyyy} alle ore {0:HH.mm}", row["DataOra"]);
+                                        string ticketCompany = string.Format("Titolare sistema: {0} - {1}", row["NomeTit"], row["CfPivaTit"]);
+                                        string ticketAddress = Convert.ToString(row["IndirizzoTit"]);
+                                        string liveTicketCode = (string)row["SigFisc"];
 
                                         //
                                         // Print data
@@ -143,12 +143,12 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SelteTec
             }
 
             // draw upper dots
-            float lastUpperXOffset = 0.0f;
+            float span = 0.0f;
             if (upperCount > 0)
             {
                 string[] upperLabels = PrepareNumberedLabels(1, upperCount, 1);
 
-                lastUpperXOffset = this.DrawDotsArray(HORIZ_OFFSET, 2, DOT_DIAMETER, false, upperLabels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, lastUpperXOffset);
+                span = this.DrawDotsArray(HORIZ_OFFSET, 2, DOT_DIAMETER, false, upperLabels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, span);
                 this.DrawLine(HORIZ_OFFSET, 6, DOTS_ARRAY_WIDTH, 0f);
             }
 
@@ -157,7 +157,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SelteTec
             {
                 string[] lowerLabels = PrepareNumberedLabels(1 + upperCount, upperCount + lowerCount, 1);
 
-                lastUpperXOffset = this.DrawDotsArray(HORIZ_OFFSET, 48, DOT_DIAMETER, false, lowerLabels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, lastUpperXOffset);
+                span = this.DrawDotsArray(HORIZ_OFFSET, 48, DOT_DIAMETER, false, lowerLabels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, span);
                 this.DrawLine(HORIZ_OFFSET, 47, DOTS_ARRAY_WIDTH, 0f);
             }
         }

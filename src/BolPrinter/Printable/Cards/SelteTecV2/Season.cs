@@ -217,20 +217,20 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SelteTecV2
         /// <param name="bottomCount">Numero di eventi del 2° biglietto</param>
         private void DrawEventsDots(int topCount, int bottomCount)
         {
-            float angle = 0;
+            float span = 0;
 
             DrawLine(DOTS_HORIZ_OFFSET, 6, DOTS_ARRAY_WIDTH);
 
             if (topCount > 0)
             {
                 string[] labels = PrepareNumberedLabels(1, topCount);
-                angle = DrawDotsArray(DOTS_HORIZ_OFFSET, 2/*INITIAL_OFFSET*/, DOT_DIAMETER, false, labels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, angle);
+                span = DrawDotsArray(DOTS_HORIZ_OFFSET, 2/*INITIAL_OFFSET*/, DOT_DIAMETER, false, labels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, span);
             }
 
             if (bottomCount > 0)
             {
                 string[] labels = PrepareNumberedLabels(1, bottomCount);
-                angle = DrawDotsArray(DOTS_HORIZ_OFFSET, 48/*INITIAL_OFFSET*/, DOT_DIAMETER, false, labels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, angle);
+                span = DrawDotsArray(DOTS_HORIZ_OFFSET, 48/*INITIAL_OFFSET*/, DOT_DIAMETER, false, labels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, span);
             }
 
             DrawLine(DOTS_HORIZ_OFFSET, 47, DOTS_ARRAY_WIDTH);

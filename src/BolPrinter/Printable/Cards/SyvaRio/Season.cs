@@ -12,7 +12,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SyvaRio
 
         private const float VERT_OFFSET = 6.5f;
         private const float HORIZ_OFFSET = 6f;
-        private const float HORIZ_OFFEST_EXTRA = 10F;
+        private const float HORIZ_OFFSET_EXTRA = 10F;
         private const float SEPARATOR_LINE_HEIGHT = 1.2f;
 
         private const float DOTS_ARRAY_WIDTH = 76f;
@@ -72,10 +72,10 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SyvaRio
                 var ticketTotal = string.Format("TOTALE: € {0:#,##0.00}", maindata["Prezzo"]);
 
                 var ticketCardInfo = string.Format("Carta / progressivo: {0}/{1}", maindata["CodCarta"], maindata["ProgrCarta"]);
-                var ticketParFilFis = string.Format("Sigillo: {0}", maindata["SigFisc"]).ToUpper();
+                var ticketSeal = string.Format("Sigillo: {0}", maindata["SigFisc"]).ToUpper();
                 var ticketEmittedAt = string.Format("Emesso il {0:dd/MM/yyyy} alle ore {0:HH.mm}", maindata["DataOra"]);
                 var ticketEmitter = string.Format("Titolare sistema: {0} - {1}", maindata["NomeTit"], maindata["CfPivaTit"]);
-                var ticketEmitterAdress = Convert.ToString(maindata["IndirizzoTit"]);
+                var ticketEmitterAddress = Convert.ToString(maindata["IndirizzoTit"]);
 
                 var barCodeData = (string)maindata["SigFisc"];
 
@@ -101,9 +101,9 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SyvaRio
 
                 AddLinePosition(SEPARATOR_LINE_HEIGHT);
 
-                DrawString(HORIZ_OFFSET + HORIZ_OFFEST_EXTRA, LinePosition, 0, defaultFont, eventLocale);
-                DrawString(HORIZ_OFFSET + HORIZ_OFFEST_EXTRA, LinePosition, 0, defaultFont, eventSector);
-                DrawString(HORIZ_OFFSET + HORIZ_OFFEST_EXTRA, LinePosition, 0, defaultFont, ticketSeat);
+                DrawString(HORIZ_OFFSET + HORIZ_OFFSET_EXTRA, LinePosition, 0, defaultFont, eventLocale);
+                DrawString(HORIZ_OFFSET + HORIZ_OFFSET_EXTRA, LinePosition, 0, defaultFont, eventSector);
+                DrawString(HORIZ_OFFSET + HORIZ_OFFSET_EXTRA, LinePosition, 0, defaultFont, ticketSeat);
 
                 AddLinePosition(SEPARATOR_LINE_HEIGHT);
 
@@ -114,10 +114,10 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SyvaRio
                 AddLinePosition(SEPARATOR_LINE_HEIGHT);
 
                 DrawString(HORIZ_OFFSET, LinePosition, 0, smallFont, ticketCardInfo);
-                DrawString(HORIZ_OFFSET, LinePosition, 0, smallFont, ticketParFilFis);
+                DrawString(HORIZ_OFFSET, LinePosition, 0, smallFont, ticketSeal);
                 DrawString(HORIZ_OFFSET, LinePosition, 0, smallFont, ticketEmittedAt);
                 DrawString(HORIZ_OFFSET, LinePosition, 0, smallFont, ticketEmitter);
-                DrawString(HORIZ_OFFSET, LinePosition, 0, smallFont, ticketEmitterAdress);
+                DrawString(HORIZ_OFFSET, LinePosition, 0, smallFont, ticketEmitterAddress);
 
                 #endregion
 

@@ -33,7 +33,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.TaltaTia
             using (Font titoliFont2 = new Font(defaultFont, 5, FontStyle.Regular, GraphicsUnit.Millimeter))
             using (Font codiceFont = new Font(barCodeFont, 7, FontStyle.Regular, GraphicsUnit.Millimeter))
             {
-                // Riga singola resided
+                // Riga singola
                 DataRow r = this.PrintData[0];
 
                 int id = Convert.ToInt32(r["Id"]);

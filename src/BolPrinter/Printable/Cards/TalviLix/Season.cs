@@ -181,12 +181,12 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.TalviLix
                 bottom = 0;
             }
 
-            float angle = 0;
+            float span = 0;
 
             if (top > 0)
             {
                 string[] labelsTop = PrepareNumberedLabels(1, top, 2);
-                angle = DrawDotsArray(HORIZ_OFFSET, 2/*INITIAL_OFFSET*/, DOT_DIAMETER, false, labelsTop, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, angle);
+                span = DrawDotsArray(HORIZ_OFFSET, 2/*INITIAL_OFFSET*/, DOT_DIAMETER, false, labelsTop, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, span);
 
                 DrawLine(HORIZ_OFFSET, 6, DOTS_ARRAY_WIDTH);
             }
@@ -194,7 +194,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.TalviLix
             if (bottom > 0)
             {
                 string[] labelsBottom = PrepareNumberedLabels(1 + top, top + bottom, 2);
-                angle = DrawDotsArray(HORIZ_OFFSET, 48/*INITIAL_OFFSET*/, DOT_DIAMETER, false, labelsBottom, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, angle);
+                span = DrawDotsArray(HORIZ_OFFSET, 48/*INITIAL_OFFSET*/, DOT_DIAMETER, false, labelsBottom, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, span);
 
                 DrawLine(HORIZ_OFFSET, 47, DOTS_ARRAY_WIDTH);
             }

@@ -27,7 +27,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.TelneNex
 			string code39FontFileName = string.Format(@"./Resources/Fonts/{0}", FontLoader.DefaultBarCodeFontFileName);
 			using(FontFamily sansSerifFontFamily = FontLoader.LoadFontFamilyFromFile(sansSerifFontFileName))
 			using(FontFamily code39FontFamily = FontLoader.LoadFontFamilyFromFile(code39FontFileName))
-			using(Font fontSmallSizeItalic = new Font(sansSerifFontFamily, 1.9f, FontStyle.Regular, GraphicsUnit.Millimeter))
+			using(Font fontSmallSizeRegular = new Font(sansSerifFontFamily, 1.9f, FontStyle.Regular, GraphicsUnit.Millimeter))
 			using(Font fontNormalSizeRegular = new Font(sansSerifFontFamily, 2.3f, FontStyle.Regular, GraphicsUnit.Millimeter))
 			using(Font fontNormalSizeBold = new Font(sansSerifFontFamily, 2.7f, FontStyle.Bold, GraphicsUnit.Millimeter))
 			using(Font fontBigSize = new Font(sansSerifFontFamily, 3.2f, FontStyle.Bold, GraphicsUnit.Millimeter))
@@ -75,11 +75,11 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.TelneNex
 				this.DrawString(12.0f, this.LinePosition, 0f, fontNormalSizeRegular, information6);
 				this.DrawString(12.0f, this.LinePosition, 0f, fontNormalSizeRegular, information7);
 				this.AddLinePosition(1.5f);
-				this.DrawString(12.0f, this.LinePosition, 0f, fontSmallSizeItalic, information8);
-				this.DrawString(12.0f, this.LinePosition, 0f, fontSmallSizeItalic, information9);
-				this.DrawString(12.0f, this.LinePosition, 0f, fontSmallSizeItalic, information10);
-				this.DrawString(12.0f, this.LinePosition, 0f, fontSmallSizeItalic, information11);
-				this.DrawString(12.0f, this.LinePosition, 0f, fontSmallSizeItalic, information12a);
+				this.DrawString(12.0f, this.LinePosition, 0f, fontSmallSizeRegular, information8);
+				this.DrawString(12.0f, this.LinePosition, 0f, fontSmallSizeRegular, information9);
+				this.DrawString(12.0f, this.LinePosition, 0f, fontSmallSizeRegular, information10);
+				this.DrawString(12.0f, this.LinePosition, 0f, fontSmallSizeRegular, information11);
+				this.DrawString(12.0f, this.LinePosition, 0f, fontSmallSizeRegular, information12a);
 
 				this.DrawString(5.0f, 51.0f, -90f, code39Font, "*{0}*", information13);
 

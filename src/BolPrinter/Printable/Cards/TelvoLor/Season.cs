@@ -36,7 +36,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.TelvoLor
             using (Font titoliFont3 = new Font(defaultFont, VERT_OFFSET, FontStyle.Bold, GraphicsUnit.Millimeter))
             using (Font titoliFont4 = new Font(defaultFont, 3, FontStyle.Bold, GraphicsUnit.Millimeter))
             {
-                // Riga singola resided
+                // Riga singola
                 DataRow r = this.PrintData[0];
 
                 int uNId1 = (int) r["UNID1"];
