@@ -36,7 +36,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnicoQR
 
             using (FontFamily myFontFamily = FontLoader.LoadFontFamilyFromFile(fontFamilyPath))
             {
-                using (Font tinyFont = new Font(myFontFamily, SEPARATOR_LINE_HEIGHT, FontStyle.Regular, GraphicsUnit.Millimeter))
+                using (Font tinyFont = new Font(myFontFamily, 1.2f, FontStyle.Regular, GraphicsUnit.Millimeter))
                 {
                     using (Font smallFont = new Font(myFontFamily, 2.0f, FontStyle.Regular, GraphicsUnit.Millimeter))
                     {
@@ -138,8 +138,8 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnicoQR
             {
                 string[] upperLabels = PrepareNumberedLabels(1, upperCount, 1);
 
-                this.DrawDotsArray(6, 2, DOT_DIAMETER, false, upperLabels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, 0f);
-                this.DrawLine(6, 6, DOTS_ARRAY_WIDTH, 0f);
+                this.DrawDotsArray(HORIZ_OFFSET, 2, DOT_DIAMETER, false, upperLabels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, 0f);
+                this.DrawLine(HORIZ_OFFSET, 6, DOTS_ARRAY_WIDTH, 0f);
             }
 
             // draw lower dots
@@ -147,8 +147,8 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnicoQR
             {
                 string[] lowerLabels = PrepareNumberedLabels(1 + upperCount, upperCount + lowerCount, 1);
 
-                this.DrawDotsArray(6, 48, DOT_DIAMETER, false, lowerLabels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, 0f);
-                this.DrawLine(6, 47, DOTS_ARRAY_WIDTH, 0f);
+                this.DrawDotsArray(HORIZ_OFFSET, 48, DOT_DIAMETER, false, lowerLabels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, 0f);
+                this.DrawLine(HORIZ_OFFSET, 47, DOTS_ARRAY_WIDTH, 0f);
             }
         }
     }

@@ -38,7 +38,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SelteTec
             {
                 using (FontFamily barcodeFontFamily = FontLoader.LoadFontFamilyFromFile(barcodeFontPath))
                 {
-                    using (Font tinyFont = new Font(myFontFamily, SEPARATOR_LINE_HEIGHT, FontStyle.Regular, GraphicsUnit.Millimeter))
+                    using (Font tinyFont = new Font(myFontFamily, 1.2f, FontStyle.Regular, GraphicsUnit.Millimeter))
                     {
                         using (Font smallFont = new Font(myFontFamily, 2.0f, FontStyle.Regular, GraphicsUnit.Millimeter))
                         {

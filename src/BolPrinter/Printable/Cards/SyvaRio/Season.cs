@@ -83,7 +83,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SyvaRio
 
                 if (!string.IsNullOrEmpty(BackgroundImagePath))
                     using (var backgroundImage = new Bitmap(BackgroundImagePath))
-                        DrawImage(0, 0, 86.6F, 54.1F, 0, backgroundImage);
+                        DrawImage(0, 0, DocWidth, DocHeight, 0, backgroundImage);
 
                 #endregion
 
@@ -154,16 +154,16 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SyvaRio
             if (even1stRowEventsCount > 0)
             {
                 string[] labels = PrepareNumberedLabels(1, even1stRowEventsCount, 1);
-                DrawDotsArray(6f, 2f, DOT_DIAMETER, false, labels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, 0f);
+                DrawDotsArray(HORIZ_OFFSET, 2f, DOT_DIAMETER, false, labels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, 0f);
 
-                DrawLine(6, 6, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE);
+                DrawLine(HORIZ_OFFSET, 6, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE);
             }
             if (odd2ndRowEventsCount > 0)
             {
                 string[] labels = PrepareNumberedLabels(1 + even1stRowEventsCount, even1stRowEventsCount + odd2ndRowEventsCount, 1);
-                DrawDotsArray(6f, 48f, DOT_DIAMETER, false, labels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, 0f);
+                DrawDotsArray(HORIZ_OFFSET, 48f, DOT_DIAMETER, false, labels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, 0f);
 
-                DrawLine(6, 47, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE);
+                DrawLine(HORIZ_OFFSET, 47, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE);
             }
         }
 

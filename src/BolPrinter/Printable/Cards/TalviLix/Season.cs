@@ -78,7 +78,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.TalviLix
                 using (FontFamily barCodeFF = FontLoader.LoadFontFamilyFromFile(barCodeFontPath))
                 {
                     // Diversi stili utilizzati
-                    using (Font tiny = new Font(ff, SEPARATOR_LINE_HEIGHT, FontStyle.Regular, GraphicsUnit.Millimeter))
+                    using (Font tiny = new Font(ff, 1.2f, FontStyle.Regular, GraphicsUnit.Millimeter))
                     {
                         using (Font normal = new Font(ff, 2, FontStyle.Regular, GraphicsUnit.Millimeter))
                         {

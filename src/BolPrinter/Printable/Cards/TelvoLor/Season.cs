@@ -31,9 +31,9 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.TelvoLor
 
             // Crea la famiglia di font a partire dal file nella cartella dei font
             using (FontFamily defaultFont = FontLoader.LoadFontFamilyFromFile(defaultFontFile))
-            using (Font titoliFont1 = new Font(defaultFont, SEPARATOR_LINE_HEIGHT, FontStyle.Regular, GraphicsUnit.Millimeter))
+            using (Font titoliFont1 = new Font(defaultFont, 1.2f, FontStyle.Regular, GraphicsUnit.Millimeter))
             using (Font titoliFont2 = new Font(defaultFont, 2f, FontStyle.Regular, GraphicsUnit.Millimeter))
-            using (Font titoliFont3 = new Font(defaultFont, VERT_OFFSET, FontStyle.Bold, GraphicsUnit.Millimeter))
+            using (Font titoliFont3 = new Font(defaultFont, 2.5f, FontStyle.Bold, GraphicsUnit.Millimeter))
             using (Font titoliFont4 = new Font(defaultFont, 3, FontStyle.Bold, GraphicsUnit.Millimeter))
             {
                 // Riga singola

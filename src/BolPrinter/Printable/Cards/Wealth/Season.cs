@@ -75,7 +75,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.Wealth
 				{
 					using(Bitmap backgroundImage = new Bitmap(this.BackgroundImagePath))
 					{
-						this.DrawImage(0f, 0f, 86.6f, 54.1f, 0f, backgroundImage);
+						this.DrawImage(0f, 0f, DocWidth, DocHeight, 0f, backgroundImage);
 					}
 				}
 
@@ -154,15 +154,15 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.Wealth
 			if(firstRowDotsNumber > 0)
 			{
 				string[] labels = Card.PrepareNumberedLabels(1, firstRowDotsNumber, 1);
-				this.DrawDotsArray(6f, 2f, 3f, false, labels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, 0f);
-				this.DrawLine(6f, 6f, DOTS_ARRAY_WIDTH, 0f);
+				this.DrawDotsArray(HORIZ_OFFSET, 2f, DOT_DIAMETER, false, labels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, 0f);
+				this.DrawLine(HORIZ_OFFSET, 6f, DOTS_ARRAY_WIDTH, 0f);
 			}
 
 			if(secondRowDotsNumber > 0)
 			{
 				string[] labels = Card.PrepareNumberedLabels(1 + firstRowDotsNumber, firstRowDotsNumber + secondRowDotsNumber, 1);
-				this.DrawDotsArray(6f, 48f, 3f, false, labels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, 0f);
-				this.DrawLine(6f, 47f, DOTS_ARRAY_WIDTH, 0f);
+				this.DrawDotsArray(HORIZ_OFFSET, 48f, DOT_DIAMETER, false, labels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, 0f);
+				this.DrawLine(HORIZ_OFFSET, 47f, DOTS_ARRAY_WIDTH, 0f);
 			}
 		}
 	}

@@ -139,9 +139,9 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.ZaltaVan
         {
             string[] labels = PrepareNumberedLabels(1, eventsCount, 1);
 
-            DrawDotsArray(6f, 48.5f, DOT_DIAMETER, false, labels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, 0f);
+            DrawDotsArray(HORIZ_OFFSET, 48.5f, DOT_DIAMETER, false, labels, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE, 0f);
 
-            DrawLine(6, 47.5f, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE);
+            DrawLine(HORIZ_OFFSET, 47.5f, DOTS_ARRAY_WIDTH, DOTS_ARRAY_ANGLE);
         }
 
         #endregion
