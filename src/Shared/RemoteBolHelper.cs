@@ -877,7 +877,7 @@ namespace Ixrodex.BolUtils.Shared
             decimal retVal;
             if (!Decimal.TryParse(decimalDataNoSpaces, out retVal))
             {
-                retVal = (decimal)-1;
+                retVal = -1;
             }
 
             return retVal;

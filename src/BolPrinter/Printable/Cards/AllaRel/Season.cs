@@ -33,8 +33,6 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.AllaRel
             {
                 DataRow row = base.PrintData[0];
 
-                int id1 = (int)row["UNID1"];
-
                 string organizerInfo = string.Format("Organizzatore: {0} - {1}", row["NomeOrg"], row["CfPivaOrg"]);
                 string ticket = ((string)row["NomeAbb"]).ToUpper();
                 string caption = string.Format("Cod.: {0}/{1}, num.: {2}, valido per {3} eventi", row["CodAbb"], row["ProgrAbb"], row["Numero"], row["NumEventiAbb"]);

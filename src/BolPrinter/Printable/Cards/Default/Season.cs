@@ -23,8 +23,6 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.Default
             using (var font = new System.Drawing.Font(textFontFamily, 6, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Millimeter))
             using (var barCodeFont = new System.Drawing.Font(barCodeFontFamily, 6, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Millimeter))
             {
-                var username = Environment.UserName;
-
                 DrawString(26, 1, 0, font, null, "Abbonamento generico");
                 DrawString(26, 6, 0, barCodeFont, null, "*0123456789ABCDEF*");
             }

@@ -42,8 +42,6 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnico
                 // Riga singola
                 DataRow r = this.PrintData[0];
 
-                int uNId1 = (int) r["UNID1"];
-
                 string riga01 = String.Format("Organizzatore: {0} - {1}", r["NomeOrg"], r["CfPivaOrg"]);
                 string riga02 = ((string)r["NomeAbb"]).ToUpper();
                 int numEventiAbb = (int) r["NumEventiAbb"];

@@ -36,7 +36,6 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.MibeTra
             using (var barCodeFont = new System.Drawing.Font(barCodeFontFamily, 6f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Millimeter))
             {
                 var dataRow = PrintData[0];
-                int unId = (int)dataRow["UNID1"];
 
                 var organizer = string.Format("Organizzatore: {0} - {1}", dataRow["NomeOrg"], dataRow["CfPivaOrg"]);
                 var seasonName = ((string)dataRow["NomeAbb"]).ToUpper();

@@ -50,8 +50,6 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SelteTec
                                     {
                                         DataRow row = this.PrintData[0];
 
-                                        int multiplicityId = (int)row["UNID1"];
-
                                         string orgCompany = string.Format("Organizzatore: {0} - {1}", row["NomeOrg"], row["CfPivaOrg"]);
                                         string abbCardName = ((string)row["NomeAbb"]).ToUpper();
                                         int abbEventsCount = (int)row["NumEventiAbb"];

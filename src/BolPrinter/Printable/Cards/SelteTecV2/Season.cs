@@ -129,7 +129,6 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SelteTecV2
                                     row = PrintData[0];
                                     
                                     topEventsCount = (int)row["NumEventiAbb"];
-                                    int typeOfTicket = (int)row["UNID1"];
                                     string topEventTag = string.Format("Cod.: {0}/{1}, valido per {2} eventi", row["CodAbb"], row["ProgrAbb"], topEventsCount);
                                     string topLocationTag = string.Format("{0} a {1}", row["NomeLocale"], row["ComuneLocale"]);
                                     string topSectorTag = (string)row["NomeSettore"];
@@ -165,7 +164,6 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SelteTecV2
                                         row = PrintData[1];
 
                                         bottomEventsCount = (int)row["NumEventiAbb"];
-                                        typeOfTicket = (int)row["UNID1"];
                                         string bottomEventTag = string.Format("Cod.: {0}/{1}A, valido per {2} eventi", row["CodAbb"], row["ProgrAbb"], bottomEventsCount);
                                         string bottomLocationTag = string.Format("{0} a {1}", row["NomeLocale"], row["ComuneLocale"]);
                                         string bottomSectorTag = (string)row["NomeSettore"];

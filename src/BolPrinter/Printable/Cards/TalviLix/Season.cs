@@ -90,7 +90,6 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.TalviLix
                                     {
                                         DataRow row = PrintData[0];
 
-                                        int typeOfTicket = (int)row["UNID1"];
                                         string organizerTag = string.Format("Organizzatore: {0} - {1}", row["NomeOrg"], row["CfPivaOrg"]);
                                         string ticketDesc = ((string)row["NomeAbb"]).ToUpper();
 

@@ -43,7 +43,6 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.Wealth
 				/* CALCULATE ELEMENTS POSITIONS AND SIZES ***************************************************************************************************************/
 				
 				DataRow row = this.PrintData[0];
-				int shopId = (int)row["UNID1"];
 
 				string information1 = string.Format("Organizzatore: {0} - {1}", row["NomeOrg"], row["CfPivaOrg"]);
 				string information12 = ((string)row["NomeAbb"]).ToUpper();
@@ -142,7 +141,6 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.Wealth
 
 			if(eventsCount > firstRowDotsNumber)
 			{
-				firstRowDotsNumber = firstRowDotsNumber;
 				secondRowDotsNumber = eventsCount - firstRowDotsNumber;
 			}
 			else

@@ -51,8 +51,6 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.ZaltaVan
             {
                 var maindata = PrintData[0];
 
-                var emitterId = (int)maindata["UNID1"];
-
                 var emitterName = string.Format("Organizzatore: {0} - {1}", maindata["NomeOrg"], maindata["CfPivaOrg"]);
 
                 var subscriptionType = ((string)maindata["NomeAbb"]).ToUpper();
