@@ -12,7 +12,7 @@ using Ixrodex.BolUtils.BolPrinter.Objects;
 
 namespace BolPrinter.Tests
 {
-    /// <summary>The Model's jobs (J2-J6) and PrintTester.Print against the BOL stand-in.</summary>
+    /// <summary>The Model's jobs and PrintTester.Print against the BOL stand-in.</summary>
     [Collection("Bol")]
     public class ModelTests
     {

@@ -7,7 +7,7 @@ using Ixrodex.BolUtils.Shared;
 
 namespace BolPrinter.Tests
 {
-    /// <summary>RemoteBolHelper's public requests (L1, L2) against the BOL stand-in.</summary>
+    /// <summary>RemoteBolHelper's public requests against the BOL stand-in.</summary>
     [Collection("Bol")]
     public class SharedHelpersTests
     {

@@ -9,7 +9,7 @@ using Ixrodex.BolUtils.Shared.Text;
 
 namespace BolPrinter.Tests
 {
-    /// <summary>The rules under the shared helpers (L1, L3): no stand-in needed.</summary>
+    /// <summary>The rules under the shared helpers: no stand-in needed.</summary>
     public class SharedRulesTests
     {
         private const string Sep = RemoteBolHelper.SMART_DATA_SEPARATOR;
