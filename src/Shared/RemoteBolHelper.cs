@@ -424,6 +424,8 @@ namespace Ixrodex.BolUtils.Shared
                 seasonCheckMessage = "";
                 seasonCheckResult = 0;
                 seasonCheckDateTime = DateTime.MinValue;
+                // le righe che mancano alla risposta breve vengono lette come vuote
+                Array.Resize(ref items, 48);
             }
 
             string customerSex = ParseBolResponseItem(items[6], "");
@@ -460,7 +462,7 @@ namespace Ixrodex.BolUtils.Shared
 
             decimal ticketPrice = ParseBolResponseItem(items[13], new decimal(0));
             var vats = new List<decimal>();
-            string[] vatSplit = items[14].Split(MULTILINE_SEPARATOR);
+            string[] vatSplit = ParseBolResponseItem(items[14], "").Split(MULTILINE_SEPARATOR);
             foreach (string vatValue in vatSplit)
             {
                 vats.Add(ParseBolResponseItem(vatValue, new decimal(0)));

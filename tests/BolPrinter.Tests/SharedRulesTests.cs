@@ -58,6 +58,13 @@ namespace BolPrinter.Tests
             Assert.Equal(-1m, r.PresaleFee);
             Assert.Equal(123.4m, r.TotalPrice);
             Assert.Equal("La locandiera", r.EventTitle);
+
+            // a still shorter response: the lines it lacks read as empty
+            r = RemoteBolHelper.ParseFullEmissionResponse("OK", "OK;PA01;1" + Sep + string.Join("\r\n", w.Take(10)), false);
+            Assert.True(r.IsSuccessful, r.Error);
+            Assert.Equal("Mario Rossi", r.Participant);
+            Assert.Equal("", r.EventTitle);
+            Assert.Equal(0m, r.BasePrice);
         }
 
         [Fact]
