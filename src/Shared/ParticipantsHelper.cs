@@ -34,7 +34,7 @@ namespace Ixrodex.BolUtils.Shared
                 return false;
             }
 
-            string[] parts = fullName.Split(' ');
+            string[] parts = fullName.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 1)
             {
                 firstName = "";
@@ -167,7 +167,7 @@ namespace Ixrodex.BolUtils.Shared
             // now compare arrays
             foreach (string secondName in secondNames)
             {
-                if (!firstNames.Contains(secondName))
+                if (!firstNames.Remove(secondName))
                 {
                     return false;
                 }

@@ -77,6 +77,7 @@ namespace BolPrinter.Tests
             {
                 new[] { "ACME", "", "ACME" },
                 new[] { "Mario Rossi", "Mario", "Rossi" },
+                new[] { "Mario  Rossi", "Mario", "Rossi" },
                 new[] { "John von Neumann", "John", "von Neumann" },
                 new[] { "Maria Grazia Rossi", "Maria Grazia", "Rossi" },
                 new[] { "Carla de la Fuente", "Carla de", "la Fuente" },
@@ -87,6 +88,13 @@ namespace BolPrinter.Tests
                 Assert.True(ParticipantsHelper.BreakFullName(c[0], out first, out last));
                 Assert.Equal(c[1] + "|" + c[2], first + "|" + last);
             }
+        }
+
+        [Fact]
+        public void SamePersonIgnoresCaseAndSpacesButCountsEachWord()
+        {
+            Assert.True(ParticipantsHelper.SamePerson("Maria  Grazia ROSSI", "rossi maria grazia"));
+            Assert.False(ParticipantsHelper.SamePerson("Anna Maria", "Anna Anna"));
         }
 
         [Fact]
