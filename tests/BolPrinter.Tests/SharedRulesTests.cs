@@ -135,6 +135,7 @@ namespace BolPrinter.Tests
                 Tricks.FixAccessTitleKind("Stampa il biglietto e la ricevuta dei biglietti; print the ticket", AccessTitleKind.Season, false));
             Assert.Equal("Rinnova il biglietto, stampa i biglietti; print the tickets; prezzo del biglietto",
                 Tricks.FixAccessTitleKind("Rinnova l'abbonamento, stampa gli abbonamenti; print the seasons; prezzo dell'abbonamento", AccessTitleKind.Ticket, false));
+            Assert.Equal("STAMPA L'ABBONAMENTO", Tricks.FixAccessTitleKind("STAMPA il biglietto", AccessTitleKind.Season, true));
             Assert.Equal("Teatro verdi", Tricks.SetCaps("tEATRO VERDI", CapsChange.FirstUp));
             Assert.Equal("TEATRO", Tricks.SetCaps("Teatro", CapsChange.AllUp));
         }

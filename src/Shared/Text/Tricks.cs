@@ -7,7 +7,7 @@ namespace Ixrodex.BolUtils.Shared.Text
     {
         public static string FixAccessTitleKind(string text, AccessTitleKind kind, bool allCaps)
         {
-            CapsChange caps = allCaps ? CapsChange.AllLow : CapsChange.AsIs;
+            CapsChange caps = allCaps ? CapsChange.AllUp : CapsChange.AsIs;
             if (kind == AccessTitleKind.Season)
             {
                 return text.Replace("i biglietti", SetCaps("gli abbonamenti", caps))
