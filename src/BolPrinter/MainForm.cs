@@ -277,7 +277,8 @@ namespace BolPrinter
 						try
 						{
 							model.SetLocationId(otherLocationId);
-							model.LoadSeasonEmissionDataByLogId(otherEmissionId, false, out otherEmissionData);
+							if (!model.LoadSeasonEmissionDataByLogId(otherEmissionId, false, out otherEmissionData))
+								throw new InvalidOperationException(string.Format("Impossibile caricare l'emissione abbinata {0} del locale {1}.", otherEmissionId, otherLocationId));
 						}
 						finally
 						{

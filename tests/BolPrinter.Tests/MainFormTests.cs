@@ -194,6 +194,16 @@ namespace BolPrinter.Tests
             DataRowView row = Chosen("grdEmissions");
             Assert.Equal(43116301, row["UNID"]);
             Assert.True((bool)row["TesseraStampata"]);
+
+            // a paired emission that the BOL does not give: a message, no card marked printed
+            var model = Get<Model>("model");
+            DataTable paired;
+            Assert.True(model.LoadSeasonEmissionDataByLogId(43116203, true, out paired));
+            paired.Rows[0]["UNID2V2"] = 43119999;
+            Assert.Contains("Impossibile caricare l'emissione abbinata 43119999 del locale 5048",
+                Modal(() => typeof(MainForm).GetMethod("PrintSeasonCard", Member).Invoke(_Form, new object[] { paired, 43116203 })));
+            Assert.True(model.LoadSeasonEmissionDataByLogId(43116203, false, out paired));
+            Assert.False((bool)paired.Rows[0]["TesseraStampata"]);
         }
 
         [Fact]

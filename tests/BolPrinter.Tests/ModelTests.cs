@@ -192,6 +192,9 @@ namespace BolPrinter.Tests
 
             Assert.Contains("Teatro Comunale Giuseppe Verdi a Pordenone", text);
             Assert.Contains("Auditorium Zanon a Udine", text);
+
+            // a pair that the BOL does not give: no card
+            Assert.False(PrintTester.Print(new Model(), User, Pass, "Cards.SelteTecV2.Season", 5047, 43116203, PrintedPdf.Printer, false, "", false, 5048, 43119999, 0));
         }
 
         [Fact]

@@ -54,9 +54,15 @@ namespace Ixrodex.BolUtils.BolPrinter.Helpers
                 model.SetLocationId(otherLocationId);
                 DataTable otherEmissionData;
 
-                model.LoadSeasonEmissionDataByLogId(otherEmissionId, false, out otherEmissionData);
+                bool otherLoaded = model.LoadSeasonEmissionDataByLogId(otherEmissionId, false, out otherEmissionData);
 
                 model.SetLocationId(locationId);
+
+                if (!otherLoaded)
+                {
+                    model.Logout();
+                    return false;
+                }
 
                 printData.Add(otherEmissionData);
             }
