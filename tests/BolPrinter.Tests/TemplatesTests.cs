@@ -67,6 +67,8 @@ namespace BolPrinter.Tests
             string text = PrintedPdf.Text(PrintedPdf.WaitForNew(before));
             Assert.Contains(expected, text);
             if (templateName.StartsWith("Cards.Generico")) Assert.DoesNotContain("Esempio Sportiva", text); // no team's notes on a generic card
+            if (!new[] { "Default", "Test", "TaltaTia.Customer", "TalviLix", "SelteTecV2", "AllaRel", "TelneNex" }.Any(t => templateName.StartsWith("Cards." + t)))
+                Assert.Matches(@"\b1\s+2\s+3\s+4\s+5\s+6\s+7\s+8\b", text); // the season's 8 events: one row of dots, up to 11
         }
 
         [Fact]

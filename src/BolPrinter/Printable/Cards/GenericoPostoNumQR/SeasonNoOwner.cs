@@ -107,7 +107,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoNumQR
 		private void DrawEventsDots(int eventsCount)
 		{
 			// Places first row of dots anyway otherways it'll seem strange
-			int firstRowDotsNumber = eventsCount / 2;
+			int firstRowDotsNumber = MAX_DOTS_PER_ROW;
 			int secondRowDotsNumber;
 
 			if(eventsCount > firstRowDotsNumber)

@@ -15,6 +15,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnico
         private const float DOTS_ARRAY_WIDTH = 70.0f;
         private const float DOTS_ARRAY_ANGLE = 0.0f;
         private const float DOT_DIAMETER = 3.0f;
+        private const int MAX_DOTS_PER_ROW = 11;
 
         public Season(PrintData printData, string backgroundImage) : base(printData, backgroundImage)
         {
@@ -100,7 +101,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnico
         }
 
         private void DrawEventsDots(int eventsCount){
-            int col2Dots = eventsCount/2;
+            int col2Dots = MAX_DOTS_PER_ROW;
             int col1Dots;
 
             if(eventsCount > col2Dots)

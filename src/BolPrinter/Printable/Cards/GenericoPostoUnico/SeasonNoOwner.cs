@@ -101,7 +101,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnico
         }
 
         private void DrawEventsDots(int eventsCount){
-            int col2Dots = eventsCount/2;
+            int col2Dots = MAX_DOTS_PER_ROW;
             int col1Dots;
 
             if(eventsCount > col2Dots)

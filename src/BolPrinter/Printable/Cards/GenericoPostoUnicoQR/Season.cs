@@ -18,6 +18,8 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnicoQR
         private const float DOTS_ARRAY_ANGLE = 0f;
         private const float DOT_DIAMETER = 3f;
 
+        private const int MAX_DOTS_PER_ROW = 11;
+
         #endregion
 
         #region Constructors
@@ -132,7 +134,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnicoQR
 
         private void DrawEventsDots(int eventsCount)
         {
-            int oddEventsCount = eventsCount / 2;
+            int oddEventsCount = MAX_DOTS_PER_ROW;
             int even1stRowEventsCount, odd2ndRowEventsCount;
 
             if (eventsCount > oddEventsCount)

@@ -118,7 +118,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.GenericoPostoUnicoQR
         private void DrawEventsDots(int eventsCount)
         {
             // two dot's arrays: upper array the first part; lower array the second part
-            int firstPartCount = eventsCount / 2;
+            int firstPartCount = MAX_DOTS_PER_ROW;
             int upperCount, lowerCount;
             if (eventsCount > firstPartCount)
             {

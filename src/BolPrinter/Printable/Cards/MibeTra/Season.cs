@@ -12,6 +12,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.MibeTra
         private const float DOTS_ARRAY_WIDTH = 70.0f;
         private const float DOTS_ARRAY_ANGLE = 0.0f;
         private const float DOT_DIAMETER = 3.0f;
+        private const int MAX_DOTS_PER_ROW = 11;
         private const int MAX_NOTES_LENGTH = 90;
 
         public Season(PrintData printData, string backgroundImage) : base(printData, backgroundImage)
@@ -95,7 +96,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.MibeTra
 
         private void DrawEventsDots(int eventsCount)
         {
-            var dotsPerRow = eventsCount / 2;
+            var dotsPerRow = MAX_DOTS_PER_ROW;
             int firstRowEventsCount;
             int secondRowEventsCount;
             if (eventsCount > dotsPerRow)

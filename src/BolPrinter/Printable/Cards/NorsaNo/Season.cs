@@ -127,7 +127,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.NorsaNo
 
         private void DrawEventsDots(int eventsCount)
         {
-            int oddEventsCount = eventsCount / 2;
+            int oddEventsCount = MAX_DOTS_PER_ROW;
             int even1stRowEventsCount, odd2ndRowEventsCount;
 
             if (eventsCount > oddEventsCount)

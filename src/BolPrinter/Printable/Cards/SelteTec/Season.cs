@@ -127,7 +127,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SelteTec
         private void DrawEventsDots(int eventsCount)
         {
             // two dot's arrays: upper array the first part; lower array the second part
-            int firstPartCount = eventsCount / 2;
+            int firstPartCount = MAX_DOTS_PER_ROW;
             int upperCount, lowerCount;
             if (eventsCount > firstPartCount)
             {

@@ -134,7 +134,7 @@ namespace Ixrodex.BolUtils.BolPrinter.Printable.Cards.SyvaRio
 
         private void DrawEventsDots(int eventsCount)
         {
-            int oddEventsCount = eventsCount / 2;
+            int oddEventsCount = MAX_DOTS_PER_ROW;
             int even1stRowEventsCount, odd2ndRowEventsCount;
 
             if (eventsCount > oddEventsCount)
