@@ -47,11 +47,16 @@ namespace Ixrodex.BolUtils.Printable
             var ff = pfc.Families[0];
 
             //Preferisce la famiglia installata con lo stesso nome (quella privata viene disegnata come riquadri da libgdiplus).
-            foreach (var installed in new InstalledFontCollection().Families)
+            using (var installedFonts = new InstalledFontCollection())
             {
-                if (installed.Name == ff.Name)
+                foreach (var installed in installedFonts.Families)
                 {
-                    return new FontFamily(installed.Name);
+                    if (installed.Name == ff.Name)
+                    {
+                        ff.Dispose();
+                        pfc.Dispose();
+                        return new FontFamily(installed.Name);
+                    }
                 }
             }
 
